@@ -1,0 +1,14 @@
+using Omega.Daq;
+
+namespace DaqCentral.Devices.Daq2401
+{
+    class SingleEndedChannel : LogicalChannel
+    {
+        internal override bool Differential { get { return false; } }
+
+        internal SingleEndedChannel(int channelNumber, ChannelConfiguration configuration, SingleEndedChannel parterChannel, DifferentialChannel diffChannel, Daq2401Device parentDevice)
+            : base(channelNumber, configuration, parentDevice)
+        {
+        }
+    }
+}
