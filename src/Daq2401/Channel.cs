@@ -35,13 +35,13 @@ namespace DaqCentral.Devices.Daq2401
             string channelMode = "";
             switch (configuration.ChannelMode)
             {
-                case ChannelMode.Differential:
+                case ChannelMode.DifferentialInput:
                     channelMode = "D";
                     break;
-                case ChannelMode.High:
+                case ChannelMode.GroundReferencedSingleEndedInput:
                     channelMode = "H";
                     break;
-                case ChannelMode.Low:
+                case ChannelMode.SingleEndedInput:
                     channelMode = "L";
                     break;
             }

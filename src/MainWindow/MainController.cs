@@ -77,7 +77,7 @@ namespace DaqCentral {
             List<IDevice> newDevices = new List<IDevice>();
             foreach (Device dll in dllList) {
                 bool found = false;
-                Daq2401Real temp = new DaqCentral.Devices.Daq2401.Daq2401Real(dll.SerialNumber);
+                IDevice temp = new DaqCentral.Devices.Daq2401.Daq2401Real(dll.SerialNumber);
                 foreach (IDevice current in _deviceList) {
                     if (temp.IsSameDeviceAs(current)) {
                         found = true;

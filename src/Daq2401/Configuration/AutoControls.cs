@@ -80,9 +80,9 @@ namespace DaqCentral.Utilities
             {
                 label = CreateLabel(labels[i]);
                 label.Anchor = AnchorStyles.Right;
-                table.Controls.Add(label);
-                table.Controls.Add(controls1[i]);
-                table.Controls.Add(controls2[i]);
+                table.Controls.Add(label, 0, i);
+                table.Controls.Add(controls1[i], 1, i);
+                table.Controls.Add(controls2[i], 2, i);
             }
 
             return table;

@@ -66,12 +66,12 @@ namespace DaqCentral.Devices.Daq2401.Configuration
         }
 
         // input ranges
-        private static InputRange[] _inputRanges = { InputRange.Unipolar10Volt, InputRange.Unipolar5Volt, InputRange.Unipolar2pt5Volt,
-                                                      InputRange.Unipolar2Volt, InputRange.Unipolar1Volt, InputRange.Unipolar500mVolt,
-                                                      InputRange.Unipolar250mVolt, InputRange.Unipolar125mVolt, InputRange.Unipolar75mVolt,
-                                                      InputRange.Unipolar30mVolt, InputRange.TCThermocoupleB, InputRange.TCThermocoupleE,
-                                                      InputRange.TCThermocoupleJ, InputRange.TCThermocoupleK, InputRange.TCThermocoupleN,
-                                                      InputRange.TCThermocoupleR, InputRange.TCThermocoupleS, InputRange.TCThermocoupleT };
+        private static InputRange[] _inputRanges = { InputRange.BiPolar10Volts, InputRange.BiPolar5Volts, InputRange.BiPolar2Point5Volts,
+                                                      InputRange.BiPolar2Volts, InputRange.BiPolar1Volt, InputRange.BiPolar500MilliVolts,
+                                                      InputRange.BiPolar250MilliVolts, InputRange.BiPolar125MilliVolts, InputRange.BiPolar75MilliVolts,
+                                                      InputRange.BiPolar30MilliVolts, InputRange.TCTypeB, InputRange.TCTypeE,
+                                                      InputRange.TCTypeJ, InputRange.TCTypeK, InputRange.TCTypeN,
+                                                      InputRange.TCTypeR, InputRange.TCTypeS, InputRange.TCTypeT };
         private static string[] _inputRangeStrings = { "+/- 10V", "+/- 5V", "+/- 2.5V", "+/- 2V", "+/- 1V", "+/- 500mV",
                                                         "+/- 250mV", "+/- 125mV", "+/- 75mV", "+/- 30mV", "TC B", "TC E",
                                                         "TC J", "TC K", "TC N", "TC R", "TC S", "TC T" };
@@ -95,6 +95,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             _gridView.MultiSelect = false;
             _gridView.RowHeadersVisible = false;
             _gridView.Dock = DockStyle.Fill;
+            _gridView.MinimumSize = new Size(725, 300); // Mono does not size the grid to its rows
 
             // assign delegates
             _gridView.CellEnter += new DataGridViewCellEventHandler(_gridView_CellEnter);
@@ -241,8 +242,8 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             MyInputRangeInfo oldInputRangeInfo = MyInputRangeInfo.Lookup(oldInputRange);
             if (oldInputRangeInfo.IsThermocouple)
             {
-                InputRange temp = InputRange.Unipolar10Volt;
-                cell.Value = _inputRangeLookup.RightLookup(InputRange.Unipolar10Volt);
+                InputRange temp = InputRange.BiPolar10Volts;
+                cell.Value = _inputRangeLookup.RightLookup(InputRange.BiPolar10Volts);
                 highChannelRow.Cells[_columnInfo[ColumnName.Units].Index].Value = _defaultUnitsCallback(temp);
             }
 

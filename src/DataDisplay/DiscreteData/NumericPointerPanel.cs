@@ -36,7 +36,7 @@ namespace DaqCentral.DataDisplay.DiscreteData {
 
         public override void SetChannel(IChannel channel) {
             base.SetChannel(channel);
-            uxPointer.Range = new Range(channel.SuggestedRange.Minimum, channel.SuggestedRange.Maximum);
+            uxPointer.Range = new NationalInstruments.UI.Range(channel.SuggestedRange.Minimum, channel.SuggestedRange.Maximum);
         }
     }
 }

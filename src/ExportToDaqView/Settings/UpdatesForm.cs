@@ -120,7 +120,7 @@ namespace DaqCentral
             //-----------------------------------------------------------------------------
             // Variables
 
-            private const string _XmlPath = @"ftp://ftp.updates.example/public/products/RSS/daq_central.xml";
+            private static readonly string _XmlPath = Environment.GetEnvironmentVariable("DAQCENTRAL_UPDATE_FEED") ?? @"ftp://ftp.updates.example/public/products/RSS/daq_central.xml";
 
             private string _downloadFolder = "";
             private string _latestVersion = "";

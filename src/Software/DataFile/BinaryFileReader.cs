@@ -35,7 +35,15 @@ namespace DaqCentral.DataFile
             {
                 using (BinaryReader reader = new BinaryReader(stream, FileEncoding))
                 {
-                    MyError e = this.HelperReadHeaderInfo(reader, out header);
+                    MyError e;
+                    try
+                    {
+                        e = this.HelperReadHeaderInfo(reader, out header);
+                    }
+                    catch (IOException)
+                    {
+                        return DataFileError.FileOpenError; // not a data file
+                    }
                     if (e.IsError)
                     {
                         return e;

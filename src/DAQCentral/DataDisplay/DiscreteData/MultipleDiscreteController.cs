@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using NationalInstruments.UI;
 
-using DaqCentral.DataDisplay.DataPanelMgt;
 using DaqCentral.Utilities;
 
 namespace DaqCentral.DataDisplay.DiscreteData

@@ -198,6 +198,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             FlowLayoutPanel flow = new FlowLayoutPanel();
             flow.FlowDirection = FlowDirection.TopDown;
             flow.AutoSize = true;
+            flow.WrapContents = false; // Mono wraps an auto-sized flow into columns
 
             _settingsGrid = new SettingsGrid(_device, inputRange =>
                 {

@@ -17,7 +17,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
             : base(new Gauge(), channel)
         {
             uxGauge = _control as Gauge;
-            uxGauge.Range = new Range(channel.SuggestedRange.Minimum, channel.SuggestedRange.Maximum);
+            uxGauge.Range = new NationalInstruments.UI.Range(channel.SuggestedRange.Minimum, channel.SuggestedRange.Maximum);
             uxGauge.Size = new Size(198, 155);
         }
 

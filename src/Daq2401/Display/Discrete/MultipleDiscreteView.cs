@@ -22,6 +22,45 @@ namespace DaqCentral.DataDisplay.DiscreteData
 
         Form IDataDisplayView.Form                      { get { return this.Form; } }
 
+        private const int DefaultColumns = 4;
+
+        internal MultipleDiscreteView(string title, string optionsTitle, List<IDevice> deviceList)
+            : base(title, optionsTitle, deviceList)
+        {
+            _optionsTitle = optionsTitle;
+            _deviceList = deviceList;
+            _singleViews = new List<ISingleDiscreteDataView>();
+
+            // one display for each selected channel of the devices
+            foreach (IDevice device in deviceList)
+            {
+                foreach (IChannel channel in device.SelectedChannels)
+                {
+                    TDataPanel panel = CreateNullPanel();
+                    panel.SetChannel(channel);
+                    _singleViews.Add(panel);
+                }
+            }
+
+            uxMeterTable = new TableLayoutPanel();
+            uxMeterTable.AutoSize = true;
+            uxMeterTable.Dock = DockStyle.Fill;
+            SetupTableRowsColumns(uxMeterTable, _singleViews.Count, Math.Min(_singleViews.Count, DefaultColumns));
+            foreach (ISingleDiscreteDataView view in _singleViews)
+            {
+                uxMeterTable.Controls.Add(view as TDataPanel);
+            }
+            SetMainPanel(uxMeterTable);
+        }
+
+        private TDataPanel CreateNullPanel()
+        {
+            TDataPanel panel = new TDataPanel();
+            panel.SetDeviceList(_deviceList);
+            panel.Dock = DockStyle.Fill;
+            return panel;
+        }
+
         /// <summary>
         /// Assumes table is empty
         /// </summary>

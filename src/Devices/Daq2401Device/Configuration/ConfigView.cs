@@ -83,7 +83,7 @@ internal ConfigView(Daq2401Device device, bool simulatorSettings) {
 	};
 	tabs.Controls.AddRange(new Control[] {channels, triggers, data});
 	_uxButtonFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
-	_uxButtonFlow.Controls.AddRange(new Control[] {ok, cancel});
+	_uxButtonFlow.Controls.AddRange(new Control[] {importBtn, ok, cancel});
 	TableLayoutPanel main = AutoControls.CreateTableLayoutPanel(1, 2, TableLayoutPanelGrowStyle.FixedSize);
 	_uxButtonFlow.Anchor = AnchorStyles.Right;
 	main.Controls.AddRange(new Control[] {tabs, _uxButtonFlow});

@@ -38,15 +38,15 @@ namespace DaqCentral.Devices.Daq2401 {
 
             ChannelConfiguration diffConfig = new ChannelConfiguration();
             diffConfig.ChannelMode = ChannelMode.DifferentialInput;
-            diffConfig.InputRange = InputRange.Thermocouple;
+            diffConfig.InputRange = InputRange.TCTypeK;
 
             ChannelConfiguration seLowConfig = new ChannelConfiguration();
             seLowConfig.ChannelMode = ChannelMode.SingleEndedInput;
-            seLowConfig.InputRange = InputRange.Thermocouple;
+            seLowConfig.InputRange = InputRange.TCTypeK;
 
             ChannelConfiguration seHighConfig = new ChannelConfiguration();
             seHighConfig.ChannelMode = ChannelMode.GroundReferencedSingleEndedInput;
-            seHighConfig.InputRange = InputRange.Thermocouple;
+            seHighConfig.InputRange = InputRange.TCTypeK;
 
 
             for (int i = 1; i <= NumberNumberedChannels; ++i) {

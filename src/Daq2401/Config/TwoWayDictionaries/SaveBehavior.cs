@@ -1,0 +1,9 @@
+namespace DaqCentral.Devices.Daq2401
+{
+    internal enum SaveBehavior
+    {
+        AddTimeStamp,
+        AutoOverwrite,
+        PromptOverwrite
+    }
+}
