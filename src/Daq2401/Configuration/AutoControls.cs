@@ -12,7 +12,8 @@ namespace DaqCentral.Utilities
             {
                 Size = new Size(1, 1),
                 AutoSize = true,
-                FlowDirection = direction
+                FlowDirection = direction,
+                WrapContents = false // an auto-sized flow grows; Mono would wrap it
             };
         }
 
@@ -94,7 +95,7 @@ namespace DaqCentral.Utilities
             numBox.DecimalPlaces = decimalPlaces;
             numBox.Minimum = minimum;
             numBox.Maximum = maximum;
-            numBox.TextAlign = HorizontalAlignment.Right;
+            numBox.TextAlign = HorizontalAlignment.Left; // Mono hides right-aligned text under the spinner
             if (initialValue < minimum)
             {
                 initialValue = minimum;

@@ -28,6 +28,7 @@ namespace DaqCentral.Utilities.TreeOptions
 
             uxMainPanel.Dock = DockStyle.Fill;
             uxMainPanel.AutoSize = true;
+            uxMainPanel.MinimumSize = new System.Drawing.Size(500, 200); // Mono gives a docked split no size
 
 
             FlowLayoutPanel buttonFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.TopDown);

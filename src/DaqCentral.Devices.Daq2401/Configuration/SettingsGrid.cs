@@ -107,6 +107,8 @@ namespace DaqCentral.Devices.Daq2401.Configuration
                 CalculateNewScanRate();
             };
             _gridView.CellStateChanged += new DataGridViewCellStateChangedEventHandler(_gridView_CellStateChanged);
+            // Mono raises no CurrentCellDirtyStateChanged while a combo box cell is edited
+            _gridView.CellValueChanged += delegate(object sender, DataGridViewCellEventArgs e) { CalculateNewScanRate(); };
 
             InitializeColumnSchema();
 

@@ -93,8 +93,8 @@ namespace DaqCentral
 
         private void SetDownloadDisplay(bool show)
         {
-            if (_uxDownloadButton.InvokeRequired)
-                _uxDownloadButton.Invoke(new VoidHandler<bool>(SetDownloadDisplay), show);
+            if (InvokeRequired) // the hidden button has no handle of its own under Mono
+                Invoke(new VoidHandler<bool>(SetDownloadDisplay), show);
             else
                 _uxDownloadButton.Visible = show;
         }

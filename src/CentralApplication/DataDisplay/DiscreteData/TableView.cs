@@ -39,6 +39,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
             _uxPanel = new Panel();
             _uxPanel.AutoSize = true;
             _uxPanel.Dock = DockStyle.Fill;
+            _uxPanel.MinimumSize = new Size(405, 200); // Mono does not size the panel to its docked grid
 
             // Set the device to the first device with selected channels.
             foreach (IDevice device in deviceList)

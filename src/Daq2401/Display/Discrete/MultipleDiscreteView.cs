@@ -58,6 +58,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
             TDataPanel panel = new TDataPanel();
             panel.SetDeviceList(_deviceList);
             panel.Dock = DockStyle.Fill;
+            panel.AutoSize = true;
             return panel;
         }
 
