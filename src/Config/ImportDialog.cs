@@ -31,6 +31,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration {
             uxInstructionsLabel.Text = _Instructions;
             uxInstructionsLabel.AutoSize = true;
             uxInstructionsLabel.MaximumSize = new Size(300, 500);
+            uxInstructionsLabel.MinimumSize = new Size(300, 45); // Mono sizes the wrapped label as one line
             Button uxOpenButton = AutoControls.CreateButton("Open File");
             Panel uxOpenPanel = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
             uxOpenPanel.Controls.AddRange(new Control[] { AutoControls.CreateLabel("1.)"), uxOpenButton });

@@ -458,11 +458,13 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             _gridView.Columns.Add(offset);
 
             _rowLookup = new Dictionary<LogicalChannel, SettingsGridRow>(device.AllLogicalChannels.Count);
-            foreach (LogicalChannel channel in device.AllLogicalChannels)
+            // the rows stay bound to this grid's device; an imported device only gives the values
+            foreach (LogicalChannel channel in _device.AllLogicalChannels)
             {
-                SettingsGridRow row = new SettingsGridRow(_gridView, _columnInfo, channel);
+                LogicalChannel source = device.ChannelByTrueName(channel.TrueName);
+                SettingsGridRow row = new SettingsGridRow(_gridView, _columnInfo, channel, source);
                 _rowLookup.Add(channel, row);
-                if (device.LogicallyAvailableChannels.Contains(channel))
+                if (device.LogicallyAvailableChannels.Contains(source))
                 {
                     _gridView.Rows.Add(row);
                 }
@@ -568,7 +570,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             private LogicalChannel _channel;
             private ColumnInfoCollection _columnInfo;
 
-            internal SettingsGridRow(DataGridView templateView, ColumnInfoCollection columnInfo, LogicalChannel channel)
+            internal SettingsGridRow(DataGridView templateView, ColumnInfoCollection columnInfo, LogicalChannel channel, LogicalChannel source)
             {
                 _channel = channel;
                 _columnInfo = columnInfo;
@@ -576,7 +578,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
                 List<string> values = new List<string>();
                 foreach (ColumnInfo info in _columnInfo.List)
                 {
-                    values.Add(info.Populate(channel));
+                    values.Add(info.Populate(source));
                 }
 
                 CreateCells(templateView, values.ToArray());
