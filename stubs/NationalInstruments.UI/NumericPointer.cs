@@ -24,10 +24,6 @@ namespace NationalInstruments.UI.WindowsForms
             get { return _range; }
             set
             {
-                if (value == null)
-                {
-                    throw new ArgumentNullException("value");
-                }
                 _range = value;
                 Invalidate();
             }

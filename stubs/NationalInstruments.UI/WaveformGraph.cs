@@ -22,10 +22,6 @@ namespace NationalInstruments.UI.WindowsForms
 
         public void Add(T item)
         {
-            if (item == null)
-            {
-                throw new ArgumentNullException("item");
-            }
             _items.Add(item);
             _added(item);
         }
@@ -68,20 +64,12 @@ namespace NationalInstruments.UI.WindowsForms
         }
     }
 
-    /// <summary>The horizontal axis. It is always scaled to the plotted data.</summary>
-    public class XAxis
+    /// <summary>What both axes have: a scaling mode and how the user may change the scale.</summary>
+    public abstract class Axis
     {
-        private readonly AxisDivisions _majorDivisions;
-        private AxisMode _mode = AxisMode.AutoScaleExact;
+        private AxisMode _mode;
         private ScaleInteractionMode _interactionMode = ScaleInteractionMode.Unlocked;
         internal WaveformGraph Owner;
-
-        public XAxis()
-        {
-            _majorDivisions = new AxisDivisions(Changed);
-        }
-
-        public AxisDivisions MajorDivisions { get { return _majorDivisions; } }
 
         public AxisMode Mode
         {
@@ -95,7 +83,7 @@ namespace NationalInstruments.UI.WindowsForms
             set { _interactionMode = value; }
         }
 
-        private void Changed()
+        internal void Changed()
         {
             if (Owner != null)
             {
@@ -104,46 +92,34 @@ namespace NationalInstruments.UI.WindowsForms
         }
     }
 
+    /// <summary>The horizontal axis. It is always scaled to the plotted data.</summary>
+    public class XAxis : Axis
+    {
+        private readonly AxisDivisions _majorDivisions;
+
+        public XAxis()
+        {
+            Mode = AxisMode.AutoScaleExact;
+            _majorDivisions = new AxisDivisions(Changed);
+        }
+
+        public AxisDivisions MajorDivisions { get { return _majorDivisions; } }
+    }
+
     /// <summary>The vertical axis: fixed to Range when Mode is Fixed, else scaled to the plotted data.</summary>
-    public class YAxis
+    public class YAxis : Axis
     {
         private Range _range = new Range(0, 10);
-        private AxisMode _mode = AxisMode.Fixed;
-        private ScaleInteractionMode _interactionMode = ScaleInteractionMode.Unlocked;
-        internal WaveformGraph Owner;
+
+        public YAxis()
+        {
+            Mode = AxisMode.Fixed;
+        }
 
         public Range Range
         {
             get { return _range; }
-            set
-            {
-                if (value == null)
-                {
-                    throw new ArgumentNullException("value");
-                }
-                _range = value;
-                Changed();
-            }
-        }
-
-        public AxisMode Mode
-        {
-            get { return _mode; }
-            set { _mode = value; Changed(); }
-        }
-
-        public ScaleInteractionMode InteractionMode
-        {
-            get { return _interactionMode; }
-            set { _interactionMode = value; }
-        }
-
-        private void Changed()
-        {
-            if (Owner != null)
-            {
-                Owner.Changed();
-            }
+            set { _range = value; Changed(); }
         }
     }
 
@@ -166,10 +142,6 @@ namespace NationalInstruments.UI.WindowsForms
             get { return _historyCapacity; }
             set
             {
-                if (value < 1)
-                {
-                    throw new ArgumentOutOfRangeException("value");
-                }
                 _historyCapacity = value;
                 Trim();
                 Changed();
@@ -190,10 +162,6 @@ namespace NationalInstruments.UI.WindowsForms
 
         public void PlotYAppend(double[] yData)
         {
-            if (yData == null)
-            {
-                throw new ArgumentNullException("yData");
-            }
             _data.AddRange(yData);
             Trim();
             Changed();

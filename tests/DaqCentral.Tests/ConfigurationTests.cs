@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DaqCentral.Devices.Daq2401;
+using DaqCentral.Devices.Daq2401.Configuration;
+using Xunit;
+
+namespace DaqCentral.Tests
+{
+    public class ConfigurationTests
+    {
+        // Turns the first grid row on with a nickname and picks Scan Count as the stop trigger, then clicks the button.
+        static void EditAndClick(Daq2401Device device, string button)
+        {
+            Form form = device.CreateConfigurationForm();
+            form.Show();
+            DataGridView grid = Ui.Find<DataGridView>(form).Single();
+            grid.Rows[0].Cells["On/Off"].Value = "On";
+            grid.Rows[0].Cells["Nickname"].Value = "inlet";
+            ComboBox stop = Ui.Find<ComboBox>(form).Single(c => c.Items.Cast<object>().Any(i => i.ToString() == "Scan Count"));
+            stop.SelectedIndex = stop.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == "Scan Count");
+            Ui.Find<Button>(form).Single(b => b.Text == button).PerformClick();
+            Assert.True(form.IsDisposed || !form.Visible);
+        }
+
+        [Fact]
+        public void OkStoresChannelAndTriggerSettingsCancelStoresNothing()
+        {
+            Daq2401Demo device = new Daq2401Demo("DAQ2401DEMO");
+            EditAndClick(device, "Cancel");
+            Assert.False(device.LogicallyAvailableChannels[0].On);
+            Assert.IsType<MyManualTrigger>(device.StopTrigger);
+
+            EditAndClick(device, "OK");
+            LogicalChannel channel = device.LogicallyAvailableChannels[0];
+            Assert.True(channel.On);
+            Assert.Equal("inlet", channel.Nickname);
+            Assert.IsType<MyScanCountTrigger>(device.StopTrigger);
+        }
+
+        [Fact]
+        public void ImportedSettingsAreStoredIntoTheConfiguredDeviceOnOk()
+        {
+            Daq2401Demo device = new Daq2401Demo("DAQ2401DEMO");
+            Daq2401Demo saved = Ui.Demo(1);
+            Form form = device.CreateConfigurationForm();
+            form.Show();
+            ((ChannelSettingsPanel)typeof(ConfigView).GetField("_channelSettingsPanel", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(form)).ImportSettings(saved);
+            Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
+            Assert.True(device.LogicallyAvailableChannels[0].On);
+            Assert.Equal("ch0", device.LogicallyAvailableChannels[0].Nickname);
+        }
+    }
+}
