@@ -6,7 +6,7 @@ namespace Omega.Daq.Daq2401
     // What the demo unit reads on one channel: a slow sine whose period and
     // phase depend on the input and mode, so that every channel differs.
     // Voltage ranges swing over 80% of the range; thermocouple ranges read a
-    // room temperature between 20.5 and 29.5 degrees Celsius.
+    // room temperature between 20.5 and 29.5 degrees Celsius (type B: a hot 600).
     internal sealed class DemoSignal
     {
         private readonly int _slot;
@@ -29,7 +29,8 @@ namespace Omega.Daq.Daq2401
             double fullScale = VoltageFullScale(_range);
             if (fullScale == 0.0)
             {
-                double celsius = 25.0 + (_slot % 5 - 2) + 2.5 * wave;
+                // type B reads only hot work (its range starts above room temperature)
+                double celsius = (_range == InputRange.TCTypeB ? 600.0 : 25.0) + (_slot % 5 - 2) + 2.5 * wave;
                 return _units == ThermocoupleUnits.Fahrenheit ? celsius * 9.0 / 5.0 + 32.0 : celsius;
             }
             double min = -fullScale;
