@@ -138,7 +138,12 @@ namespace DaqCentral {
 
         public void SetDeviceStatus(DeviceStatus status) {
             if (InvokeRequired) {
-                BeginInvoke(new VoidHandler<DeviceStatus>(SetDeviceStatus), status);
+                // the device may have moved on before this runs (a start trigger firing while
+                // a failed start disconnects): show the selected device's status as it is then
+                BeginInvoke(new VoidHandler(delegate {
+                    IDevice device = uxDeviceList.SelectedItem as IDevice;
+                    SetDeviceStatus(device != null ? device.DeviceStatus : status);
+                }));
             } else {
                 status.SetupLed(uxLed);
                 uxStart.Enabled = status.StartButtonEnabled;

@@ -212,6 +212,7 @@ namespace NationalInstruments.UI.WindowsForms
         private bool _useColorGenerator;
         private GraphInteractionModes _interactionMode;
         private int _updateDepth;
+        private readonly Rectangle[] _yEndLabels = new Rectangle[2];
 
         public WaveformGraph()
         {
@@ -229,7 +230,8 @@ namespace NationalInstruments.UI.WindowsForms
                 delegate(WaveformPlot p) { p.Owner = null; Changed(); });
         }
 
-        protected override Size DefaultSize { get { return new Size(400, 200); } }
+        // small, so that graphs in auto-sized tables can share a window's width
+        protected override Size DefaultSize { get { return new Size(200, 100); } }
 
         public ItemCollection<XAxis> XAxes { get { return _xAxes; } }
         public ItemCollection<YAxis> YAxes { get { return _yAxes; } }
@@ -331,6 +333,9 @@ namespace NationalInstruments.UI.WindowsForms
             {
                 return;
             }
+            // where the lowest and highest Y labels go, for EditRange clicks
+            _yEndLabels[0] = new Rectangle(0, area.Bottom - textHeight / 2, area.Left, textHeight);
+            _yEndLabels[1] = new Rectangle(0, area.Top - textHeight / 2, area.Left, textHeight);
 
             // grid and labels
             using (Pen grid = new Pen(Color.Gainsboro))
@@ -372,6 +377,55 @@ namespace NationalInstruments.UI.WindowsForms
                 }
             }
             g.ResetClip();
+        }
+
+        /// <summary>With EditRange, a click on the lowest or highest Y label lets the user type that end of the range.</summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            YAxis yAxis = _yAxes.Count > 0 ? _yAxes[0] : null;
+            if ((_interactionMode & GraphInteractionModes.EditRange) == 0 || yAxis == null || yAxis.Mode != AxisMode.Fixed)
+            {
+                return;
+            }
+            for (int end = 0; end < 2; end++)
+            {
+                if (_yEndLabels[end].Contains(e.Location))
+                {
+                    EditRangeEnd(yAxis, end == 1);
+                }
+            }
+        }
+
+        private void EditRangeEnd(YAxis yAxis, bool maximum)
+        {
+            Rectangle label = _yEndLabels[maximum ? 1 : 0];
+            TextBox box = new TextBox();
+            box.Text = (maximum ? yAxis.Range.Maximum : yAxis.Range.Minimum).ToString("G5");
+            box.SetBounds(label.X, label.Y, Math.Max(label.Width, 60), label.Height);
+            // Mono crashes when a text box is disposed inside its own key or focus event
+            MethodInvoker close = delegate { BeginInvoke((MethodInvoker)box.Dispose); };
+            box.KeyDown += delegate(object sender, KeyEventArgs e)
+            {
+                double value;
+                if (e.KeyCode == Keys.Enter && double.TryParse(box.Text, out value))
+                {
+                    Range range = maximum ? new Range(yAxis.Range.Minimum, value) : new Range(value, yAxis.Range.Maximum);
+                    if (range.Minimum < range.Maximum)
+                    {
+                        yAxis.Range = range;
+                    }
+                }
+                if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Escape)
+                {
+                    e.SuppressKeyPress = true;
+                    close();
+                }
+            };
+            box.LostFocus += delegate(object sender, EventArgs e) { close(); };
+            Controls.Add(box);
+            box.Focus();
+            box.SelectAll();
         }
 
         private static float Clamp(float v)

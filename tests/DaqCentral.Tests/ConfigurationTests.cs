@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DaqCentral.Devices.Daq2401;
 using DaqCentral.Devices.Daq2401.Configuration;
+using Omega.Daq;
 using Xunit;
 
 namespace DaqCentral.Tests
@@ -43,13 +44,22 @@ namespace DaqCentral.Tests
         {
             Daq2401Demo device = new Daq2401Demo("DAQ2401DEMO");
             Daq2401Demo saved = Ui.Demo(1);
+            saved.StartTrigger = new MyLevelTrigger(saved.ChannelByTrueName("AN3D"), LevelTriggerMode.Rising, 1.5);
             Form form = device.CreateConfigurationForm();
             form.Show();
             ((ChannelSettingsPanel)typeof(ConfigView).GetField("_channelSettingsPanel", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(form)).ImportSettings(saved);
+            ((TriggerPanel)typeof(ConfigView).GetField("_triggersPanel", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(form)).ImportSettings(saved);
             Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
             Assert.True(device.LogicallyAvailableChannels[0].On);
             Assert.Equal("ch0", device.LogicallyAvailableChannels[0].Nickname);
+
+            // re-opened and OK again, the level trigger stays on the configured device's AN3D
+            form = device.CreateConfigurationForm();
+            form.Show();
+            Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
+            Assert.Same(device.ChannelByTrueName("AN3D"), ((MyLevelTrigger)device.StartTrigger).Channel);
         }
     }
 }

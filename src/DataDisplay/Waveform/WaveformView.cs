@@ -13,7 +13,7 @@ namespace DaqCentral.DataDisplay.Waveform {
 
         private List<IDevice> _deviceList;
         private List<WaveformPanel> _subviews = new List<WaveformPanel>();
-        private Panel uxGraphPanel;
+        private TableLayoutPanel uxGraphPanel;
 
         internal WaveformView(List<IDevice> deviceList) {
             _deviceList = deviceList;
@@ -29,7 +29,7 @@ namespace DaqCentral.DataDisplay.Waveform {
 
             FlowLayoutPanel uxOptionsFlow = new FlowLayoutPanel() { Dock = DockStyle.Top, Height = 40 };
             uxOptionsFlow.Controls.Add(uxOptionsButton);
-            uxGraphPanel = new Panel() { Dock = DockStyle.Fill };
+            uxGraphPanel = new TableLayoutPanel() { Dock = DockStyle.Fill };
             uxGraphPanel.Controls.Add(_subviews[0]);
             Controls.AddRange(new Control[] { uxGraphPanel, uxOptionsFlow });
 
@@ -71,10 +71,13 @@ namespace DaqCentral.DataDisplay.Waveform {
             if (optionsForm.ShowDialog(this) == DialogResult.OK) {
                 _subviews.Clear();
                 uxGraphPanel.Controls.Clear();
+                uxGraphPanel.ColumnStyles.Clear();
+                uxGraphPanel.ColumnCount = optionsForm.ObjectPanelPairs.Count;
                 foreach (ObjectPanelPair pair in optionsForm.ObjectPanelPairs) {
                     WaveformPanel panel = (WaveformPanel)pair.Object;
                     panel.UpdateFromOptionsPanel((WaveformOptionsPanel)pair.ITreeOptionsPanel);
-                    panel.Dock = DockStyle.Left;
+                    uxGraphPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 1));
+                    panel.MinimumSize = Size.Empty;
                     _subviews.Add(panel);
                     uxGraphPanel.Controls.Add(panel);
                 }

@@ -40,8 +40,10 @@ namespace DaqCentral.Devices.Daq2401.Configuration.TriggersDisplay
                     _partnerDisplay.SyncChannelIndex = SyncChannelIndex;
                 }
             };
-            // the default level trigger's channel is not one of the device's: take the first
-            int index = _uxChannel.Items.IndexOf(_trigger.Channel);
+            // the default level trigger's channel is not one of the device's: take the first;
+            // an imported trigger's channel is another device's: take the one of the same name
+            LogicalChannel current = _trigger.Channel as LogicalChannel;
+            int index = current == null ? -1 : channels.FindIndex(delegate(LogicalChannel c) { return c.TrueName == current.TrueName; });
             SyncChannelIndex = index >= 0 ? index : 0;
 
             uxMode.SelectedIndexChanged += delegate(object sender, EventArgs e)
