@@ -74,6 +74,11 @@ namespace DaqCentral.DataDisplay.DiscreteData
             SizeF size = _panel.ClientSize;
             size.Width *= 0.85f;
             size.Height *= 0.65f;
+            // no font has a size of zero; a panel with no room shows nothing
+            if (size.Width <= 0 || size.Height <= 0)
+            {
+                return;
+            }
             using (Graphics g = _panel.CreateGraphics())
             {
                 _font.Dispose();

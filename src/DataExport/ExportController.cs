@@ -157,7 +157,7 @@ namespace DaqCentral.DataExport {
                             currTime += span;
                         }
 
-                        writer.Write(data[i].ToString());
+                        writer.Write(data[i].ToString(System.Globalization.CultureInfo.InvariantCulture));
 
                         ++nextToFill;
                         if (nextToFill < columns) {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -112,24 +113,25 @@ namespace DaqCentral.Tests
             string dir = Ui.TempPath("");
             Directory.CreateDirectory(dir);
             SaveTo(device, DataFileFormat.Delimited, SaveBehavior.AddTimeStamp, Path.Combine(dir, "run.csv"));
-            device.DataDelimiter = Delimiter.Tab;
+            device.DataDelimiter = Delimiter.Comma;
             device.DataTimeStyle = TimeStyle.ElapsedTime;
             try
             {
-                Acquire(device, 500);
+                // where the decimal separator is the delimiter, the numbers still keep to their columns
+                Ui.WithCommaDecimals(() => Acquire(device, 500));
                 string file = Directory.GetFiles(dir).Single();
                 Assert.Matches(@"^run \d{4}-\d{4}-\d{4}-\d{2}\.csv$", Path.GetFileName(file));
                 string[] lines = File.ReadAllLines(file);
-                Assert.StartsWith("Start Time\t", lines[0]);
-                Assert.Equal("Elapsed Time\tch0\tch1", lines[1]);
-                Assert.Equal("seconds\tC\tC", lines[2]);
+                Assert.StartsWith("Start Time,", lines[0]);
+                Assert.Equal("Elapsed Time,ch0,ch1", lines[1]);
+                Assert.Equal("seconds,C,C", lines[2]);
                 Assert.True(lines.Length >= 3 + 10, "lines: " + lines.Length);
                 for (int i = 3; i < lines.Length; i++)
                 {
-                    string[] fields = lines[i].Split('\t');
+                    string[] fields = lines[i].Split(',');
                     Assert.Equal(3, fields.Length);
-                    Assert.Equal((i - 3) * 0.01, double.Parse(fields[0]), 4);
-                    Assert.InRange(double.Parse(fields[2]), 20.5, 29.5);
+                    Assert.Equal((i - 3) * 0.01, double.Parse(fields[0], CultureInfo.InvariantCulture), 4);
+                    Assert.InRange(double.Parse(fields[2], CultureInfo.InvariantCulture), 20.5, 29.5);
                 }
             }
             finally
@@ -142,10 +144,14 @@ namespace DaqCentral.Tests
         public void DataFileThatCannotBeCreatedEndsInDataFileCreationErrorNotConnected()
         {
             Daq2401Demo device = Ui.Demo(1);
-            SaveTo(device, DataFileFormat.Binary, SaveBehavior.AutoOverwrite, Path.Combine(Ui.TempPath(""), "x.bin"));
-            Assert.Same(Daq2401Error.DataFileCreation, ((IDevice)device).StartAcquisition());
-            Assert.False(device.IsAcquiring);
-            Assert.Same(DeviceStatus.NotConnected, device.DeviceStatus);
+            // a missing folder, and a folder where the file should be
+            foreach (string path in new[] { Path.Combine(Ui.TempPath(""), "x.bin"), Path.GetTempPath() })
+            {
+                SaveTo(device, DataFileFormat.Binary, SaveBehavior.AutoOverwrite, path);
+                Assert.Same(Daq2401Error.DataFileCreation, ((IDevice)device).StartAcquisition());
+                Assert.False(device.IsAcquiring);
+                Assert.Same(DeviceStatus.NotConnected, device.DeviceStatus);
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -37,6 +38,39 @@ namespace DaqCentral.Tests
             Assert.True(channel.On);
             Assert.Equal("inlet", channel.Nickname);
             Assert.IsType<MyScanCountTrigger>(device.StopTrigger);
+        }
+
+        // Picks an item in a combo box cell of the grid as a user does.
+        static void Pick(DataGridView grid, int row, string column, string item)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells[column];
+            ComboBox box = (ComboBox)grid.EditingControl;
+            box.SelectedIndex = box.Items.IndexOf(item);
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
+            grid.EndEdit();
+        }
+
+        [Fact]
+        public void SplittingAPairAndJoiningItAgainIsStoredAsShownOnOk()
+        {
+            Daq2401Demo device = new Daq2401Demo("DAQ2401DEMO");
+            Form form = device.CreateConfigurationForm();
+            form.Show();
+            DataGridView grid = Ui.Find<DataGridView>(form).Single();
+            Pick(grid, 0, "Single/Diff", "Single-Ended");
+            Pick(grid, 0, "Range", "TC K");    // a thermocouple joins the pair again
+            Assert.Equal(new object[] { "AN1D", "Differential" }, new[] { grid.Rows[0].Cells["Channel"].Value, grid.Rows[0].Cells["Single/Diff"].Value });
+            Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
+            Assert.True(device.Pairs[device.ChannelByTrueName("AN1D")].IsCombined);
+
+            form = device.CreateConfigurationForm();
+            form.Show();
+            grid = Ui.Find<DataGridView>(form).Single();
+            Pick(grid, 0, "Single/Diff", "Single-Ended");
+            Pick(grid, 1, "Single/Diff", "Differential");
+            Pick(grid, 0, "Single/Diff", "Single-Ended");
+            Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
+            Assert.False(device.Pairs[device.ChannelByTrueName("AN1D")].IsCombined);
         }
 
         [Fact]

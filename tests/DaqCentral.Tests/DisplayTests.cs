@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using DaqCentral.DataDisplay;
 using DaqCentral.DataDisplay.DiscreteData;
@@ -65,6 +68,36 @@ namespace DaqCentral.Tests
                 Assert.Equal(latest, Ui.Find<NumericPointer>(display.Form).Single().Value);
             }
             display.Form.Close();
+        }
+
+        [Fact]
+        public void DigitalReadoutsKeepAUsableFontWhenResizedDownToNothing()
+        {
+            // Mono hands an exception in a resize handler to Application.ThreadException
+            List<Exception> thrown = new List<Exception>();
+            ThreadExceptionEventHandler record = (sender, e) => thrown.Add(e.Exception);
+            Application.ThreadException += record;
+            try
+            {
+                foreach (IDataDisplayController display in new IDataDisplayController[] {
+                    new MultipleDiscreteController<DigitalPanel2>("Digital", "Options", _devices),
+                    new MultipleDiscreteController<DigitalPanel>("Digital", "Options", _devices) })
+                {
+                    display.Form.Show();
+                    DiscreteDataPanel panel = Ui.Find<DiscreteDataPanel>(display.Form).Single();
+                    panel.SetChannel(_device.LogicallyAvailableChannels[0]);
+                    Control readout = (Control)typeof(DiscreteDataPanel).GetField("_control", Hidden).GetValue(panel);
+                    readout.Size = new Size(300, 200);
+                    readout.Size = Size.Empty;
+                    Assert.True(readout.Font.GetHeight() > 0);
+                    display.Form.Close();
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= record;
+            }
+            Assert.Empty(thrown);
         }
 
         [Fact]

@@ -101,8 +101,11 @@ namespace DaqCentral.Tests
             writer.Close();
             try
             {
-                Assert.Same(MyError.NoError, Export(from, to));
-                Assert.Equal(new[] { "Start Time," + start, "Elapsed Time,ch0,ch1", "seconds,C,C", "0.0000,1.5,2.5", "0.5000,3.5,4.5" }, File.ReadAllLines(to));
+                Ui.WithCommaDecimals(() =>
+                {
+                    Assert.Same(MyError.NoError, Export(from, to));
+                    Assert.Equal(new[] { "Start Time," + start, "Elapsed Time,ch0,ch1", "seconds,C,C", "0.0000,1.5,2.5", "0.5000,3.5,4.5" }, File.ReadAllLines(to));
+                });
             }
             finally
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -53,6 +54,22 @@ namespace DaqCentral.Tests
                 device.LogicallyAvailableChannels[i].Nickname = "ch" + i;
             }
             return device;
+        }
+
+        // Runs the action with every thread writing numbers with a decimal comma.
+        internal static void WithCommaDecimals(Action action)
+        {
+            CultureInfo was = Thread.CurrentThread.CurrentCulture;
+            CultureInfo.DefaultThreadCurrentCulture = Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+                Thread.CurrentThread.CurrentCulture = was;
+            }
         }
 
         internal static string TempPath(string extension)

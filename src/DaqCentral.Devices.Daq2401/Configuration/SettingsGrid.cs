@@ -253,6 +253,9 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             _gridView.Rows.Insert(index, _rowLookup[pair.Low]);
             _gridView.Rows.Insert(index, _rowLookup[pair.High]);
             _gridView.Rows.Remove(_rowLookup[pair.Differential]);
+            // a row shown again may still hold what was picked on it before it was hidden
+            _rowLookup[pair.High].Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
+            _rowLookup[pair.Low].Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
             _gridView[_columnInfo[ColumnName.SingleDiff].Index, _rowLookup[pair.High].Index].Selected = true;
         }
 
@@ -265,6 +268,8 @@ namespace DaqCentral.Devices.Daq2401.Configuration
 
             // transfer the cell information from the channel to the diff channel row
             clickedRow.CopyCellValuesTo(diffChannelRow, copyExcludes);
+            // a row shown again may still hold what was picked on it before it was hidden
+            diffChannelRow.Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.Differential;
 
             // insert diff channel and remove the old channels
             _gridView.Rows.Insert(index, _rowLookup[pair.Differential]);
@@ -312,7 +317,8 @@ namespace DaqCentral.Devices.Daq2401.Configuration
                 if (rangeInfo.IsThermocouple)
                 {
                     DataGridViewCell isDifferential = clickedRow.Cells[_columnInfo[ColumnName.SingleDiff].Index];
-                    if (isDifferential.Value.ToString() == SingleDiffStrings.Items.SingleEnded)
+                    // only a channel that is part of a pair can be combined
+                    if (isDifferential.Value.ToString() == SingleDiffStrings.Items.SingleEnded && _device.Pairs.ContainsKey(clickedRow.Channel))
                     {
                         SwapSingleToDiff(clickedRow, _copyExcludes);
                         DataGridViewCell diffRange = _rowLookup[_device.Pairs[clickedRow.Channel].Differential].Cells[_columnInfo[ColumnName.InputRange].Index];

@@ -40,7 +40,7 @@ namespace DaqCentral.Devices.Daq2401
                 _writer.Write(_timeStyle.DelimitedTime(_startTime, _elapsedTime, _delimiterString, false));
                 _elapsedTime += _increment;
             }
-            _writer.Write(_delimiterString + data.ToString());
+            _writer.Write(_delimiterString + data.ToString(System.Globalization.CultureInfo.InvariantCulture));
             _dataCounter++;
             if (_dataCounter >= _channelList.Count)
             {

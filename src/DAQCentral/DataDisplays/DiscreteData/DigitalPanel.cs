@@ -61,10 +61,14 @@ namespace DaqCentral.DataDisplay.DiscreteData
                 desiredSize.Width *= 0.85f;
                 desiredSize.Height *= 0.65f;
 
-                using(Font resizedFont = ChooseFont(this.CreateGraphics(), desiredSize, _uxDisplay.Text, maxFont))
+                // no font has a size of zero; a label with no room keeps its font
+                if (desiredSize.Width <= 0 || desiredSize.Height <= 0)
                 {
-                    _uxDisplay.Font = resizedFont;
+                    return;
                 }
+
+                // the label keeps the font, so it isn't disposed here
+                _uxDisplay.Font = ChooseFont(this.CreateGraphics(), desiredSize, _uxDisplay.Text, maxFont);
             }
         }
 

@@ -110,7 +110,7 @@ namespace DaqCentral.DataFile
             internal override string DelimitedTime(DateTime startTime, DateTime nowTime, string delimiter, bool endingDelimiter)
             {
                 TimeSpan elapsed = nowTime - startTime;
-                string fileString = elapsed.TotalSeconds.ToString("0.0000", System.Globalization.CultureInfo.CurrentCulture);
+                string fileString = elapsed.TotalSeconds.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
                 if (endingDelimiter)
                     fileString += delimiter;
 

@@ -520,10 +520,13 @@ namespace DaqCentral.Devices.Daq2401 {
                     _distributor.Start();
                 }
                 catch (Exception e) {
-                    if (e is ArgumentException || e is NotSupportedException || e is ArgumentNullException || e is System.Security.SecurityException || e is FileNotFoundException || e is IOException || e is DirectoryNotFoundException || e is PathTooLongException) {
+                    if (e is ArgumentException || e is NotSupportedException || e is ArgumentNullException || e is System.Security.SecurityException || e is FileNotFoundException || e is IOException || e is DirectoryNotFoundException || e is PathTooLongException || e is UnauthorizedAccessException) {
                         err = Daq2401Error.DataFileCreation;
-                        goto Error;
                     }
+                    else {
+                        err = Daq2401Error.StreamingSetup;
+                    }
+                    goto Error;
                 }
 
 
