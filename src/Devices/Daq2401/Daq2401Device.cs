@@ -56,7 +56,7 @@ namespace DaqCentral.Devices.Daq2401 {
 
                 LowChannel = new SingleEndedChannel(i, seLowConfig, null, null, this);
                 HighChannel = new SingleEndedChannel(i, seHighConfig, LowChannel, null, this);
-                DiffChannel = new DifferentialChannel(i, diffConfig, LowChannel, HighChannel, this);
+                DiffChannel = new DifferentialChannel(i, diffConfig, HighChannel, LowChannel, this);
 
                 _allLogicalChannels.Add(LowChannel);
                 _allLogicalChannels.Add(HighChannel);
@@ -226,8 +226,8 @@ namespace DaqCentral.Devices.Daq2401 {
                         channels.Add(pair.Differential);
                     }
                     else {// not combined
-                        channels.Add(pair.High);
                         channels.Add(pair.Low);
+                        channels.Add(pair.High);
                     }
                 }
                 return channels;

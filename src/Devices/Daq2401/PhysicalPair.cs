@@ -10,7 +10,7 @@ namespace DaqCentral.Devices.Daq2401
 
         private bool _isCombined;
 
-        internal PhysicalPair(LogicalChannel high, LogicalChannel low, LogicalChannel diff)
+        internal PhysicalPair(LogicalChannel low, LogicalChannel high, LogicalChannel diff)
         {
             _high = high;
             _low = low;

@@ -6,7 +6,7 @@ namespace DaqCentral.Devices.Daq2401
     {
         internal override bool Differential { get { return false; } }
 
-        internal SingleEndedChannel(int channelNumber, ChannelConfiguration configuration, SingleEndedChannel parterChannel, DifferentialChannel diffChannel, Daq2401Device parentDevice)
+        internal SingleEndedChannel(int channelNumber, ChannelConfiguration configuration, SingleEndedChannel partnerChannel, DifferentialChannel diffChannel, Daq2401Device parentDevice)
             : base(channelNumber, configuration, parentDevice)
         {
         }

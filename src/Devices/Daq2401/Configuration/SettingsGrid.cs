@@ -233,30 +233,30 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             PhysicalPair pair = _device.Pairs[clickedRow.Channel];
             int index = clickedRow.Index;
 
-            SettingsGridRow highChannelRow = _rowLookup[pair.High];
+            SettingsGridRow lowChannelRow = _rowLookup[pair.Low];
 
-            // transfer the cell information from the diff channel to the high channel row
-            clickedRow.CopyCellValuesTo(highChannelRow, copyExcludes);
+            // transfer the cell information from the diff channel to the low channel row
+            clickedRow.CopyCellValuesTo(lowChannelRow, copyExcludes);
 
             // a thermocouple range is set back to the first voltage range
-            DataGridViewCell cell = highChannelRow.Cells[_columnInfo[ColumnName.InputRange].Index];
+            DataGridViewCell cell = lowChannelRow.Cells[_columnInfo[ColumnName.InputRange].Index];
             InputRange oldInputRange = _inputRangeLookup.LeftLookup(cell.Value.ToString());
             MyInputRangeInfo oldInputRangeInfo = MyInputRangeInfo.Lookup(oldInputRange);
             if (oldInputRangeInfo.IsThermocouple)
             {
                 InputRange temp = InputRange.BiPolar10Volts;
                 cell.Value = _inputRangeLookup.RightLookup(InputRange.BiPolar10Volts);
-                highChannelRow.Cells[_columnInfo[ColumnName.Units].Index].Value = _defaultUnitsCallback(temp);
+                lowChannelRow.Cells[_columnInfo[ColumnName.Units].Index].Value = _defaultUnitsCallback(temp);
             }
 
             // insert the pair
-            _gridView.Rows.Insert(index, _rowLookup[pair.Low]);
             _gridView.Rows.Insert(index, _rowLookup[pair.High]);
+            _gridView.Rows.Insert(index, _rowLookup[pair.Low]);
             _gridView.Rows.Remove(_rowLookup[pair.Differential]);
             // a row shown again may still hold what was picked on it before it was hidden
             _rowLookup[pair.High].Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
             _rowLookup[pair.Low].Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
-            _gridView[_columnInfo[ColumnName.SingleDiff].Index, _rowLookup[pair.High].Index].Selected = true;
+            _gridView[_columnInfo[ColumnName.SingleDiff].Index, _rowLookup[pair.Low].Index].Selected = true;
         }
 
         private void SwapSingleToDiff(SettingsGridRow clickedRow, int[] copyExcludes)
