@@ -50,7 +50,7 @@ namespace DaqCentral {
             _view.SetStatusMessage("Detecting devices");
 
             //fetch the list of devices connected to the system
-            List<Device> dllList = new List<Device>(Device.FindConnectedDevices());
+            List<Device> connectedDevices = new List<Device>(Device.FindConnectedDevices());
 
             //delete device from _deviceList if it's not in the list of connected devices
             bool simulatorFound = false;
@@ -62,8 +62,8 @@ namespace DaqCentral {
                     found = true;
                     simulatorFound = true;
                 } else {
-                    foreach (Device dll in dllList) {
-                        Daq2401Real temp = new DaqCentral.Devices.Daq2401.Daq2401Real(dll.SerialNumber);
+                    foreach (Device connected in connectedDevices) {
+                        Daq2401Real temp = new DaqCentral.Devices.Daq2401.Daq2401Real(connected.SerialNumber);
                         if (currentDevice.IsSameDeviceAs(temp)) {
                             found = true;
                             break;
@@ -75,9 +75,9 @@ namespace DaqCentral {
 
             //add device into _deviceList if it is found but not in the _deviceList
             List<IDevice> newDevices = new List<IDevice>();
-            foreach (Device dll in dllList) {
+            foreach (Device connected in connectedDevices) {
                 bool found = false;
-                IDevice temp = new DaqCentral.Devices.Daq2401.Daq2401Real(dll.SerialNumber);
+                IDevice temp = new DaqCentral.Devices.Daq2401.Daq2401Real(connected.SerialNumber);
                 foreach (IDevice current in _deviceList) {
                     if (temp.IsSameDeviceAs(current)) {
                         found = true;
@@ -96,14 +96,14 @@ namespace DaqCentral {
             //try to find previous files
             SettingsReader reader = new SettingsReader();
             {
-                List<IDevice> list_Settings = new List<IDevice>();
+                List<IDevice> savedDevices = new List<IDevice>();
 
                 //try to read the settings
                 try {
-                    list_Settings = reader.ReadSettingsFromFile(LastUsedSettingsPath, _globalSettings);
+                    savedDevices = reader.ReadSettingsFromFile(LastUsedSettingsPath, _globalSettings);
 
                     //if success, update the newDevices
-                    foreach (IDevice s in list_Settings) {
+                    foreach (IDevice s in savedDevices) {
                         for (int i = 0; i < newDevices.Count; i++) {
                             if (newDevices[i].IsSameDeviceAs(s)) {
                                 newDevices[i] = s;

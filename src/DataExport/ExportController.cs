@@ -90,11 +90,11 @@ namespace DaqCentral.DataExport {
                         return;
                     }
 
-                    BinaryFileReader frm = new BinaryFileReader(_fromFile);
+                    BinaryFileReader reader = new BinaryFileReader(_fromFile);
 
                     //record the header contents
                     HeaderContents headerContents;
-                    error = frm.ReadHeaderInfo(out headerContents);
+                    error = reader.ReadHeaderInfo(out headerContents);
                     if (error.IsError) {
                         Done(error);
                         return;
@@ -106,7 +106,7 @@ namespace DaqCentral.DataExport {
                     TimeSpan span = new TimeSpan(incrementLong);
 
                     List<double> data;
-                    error = frm.ReadData(out data);
+                    error = reader.ReadData(out data);
                     if (error.IsError) {
                         Done(error);
                         return;

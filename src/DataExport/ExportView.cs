@@ -88,26 +88,26 @@ namespace DaqCentral.DataExport
             uxDelimiterBox.SelectedItem = delimiter;
             _uxTimeBox.SelectedItem= timeStyle;
 
-            FlowLayoutPanel flow1 = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
-            flow1.Controls.AddRange(new Control[] { uxInputBox, uxBrowseInput });
+            FlowLayoutPanel inputFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
+            inputFlow.Controls.AddRange(new Control[] { uxInputBox, uxBrowseInput });
 
-            FlowLayoutPanel flow2 = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
-            flow2.Controls.AddRange(new Control[] { uxOutputBox, uxBrowseOutput });
+            FlowLayoutPanel outputFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
+            outputFlow.Controls.AddRange(new Control[] { uxOutputBox, uxBrowseOutput });
 
-            FlowLayoutPanel flow3 = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
-            flow3.Anchor = AnchorStyles.Right;
-            flow3.Controls.AddRange(new Control[] { uxProgress, uxExportButton });
+            FlowLayoutPanel exportFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);
+            exportFlow.Anchor = AnchorStyles.Right;
+            exportFlow.Controls.AddRange(new Control[] { uxProgress, uxExportButton });
 
             string[] labels = new string[] { "Data file:", "Output (.csv) file:", "Delimiter:", "Time style:" };
-            Control[] controls = new Control[] { flow1, flow2, uxDelimiterBox, _uxTimeBox };
+            Control[] controls = new Control[] { inputFlow, outputFlow, uxDelimiterBox, _uxTimeBox };
 
             Panel panel = AutoControls.CreateLabelControlTable(labels, controls);
 
-            FlowLayoutPanel flow4 = AutoControls.CreateFlowLayoutPanel(FlowDirection.TopDown);
-            flow4.Controls.AddRange(new Control[] { panel, flow3, _uxStatusLabel });
+            FlowLayoutPanel mainFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.TopDown);
+            mainFlow.Controls.AddRange(new Control[] { panel, exportFlow, _uxStatusLabel });
             _uxStatusLabel.Anchor = AnchorStyles.Right;
 
-            this.Controls.Add(flow4);
+            this.Controls.Add(mainFlow);
 
             uxBrowseInput.Click           += new EventHandler(uxBrowseInput_Click);
             uxBrowseOutput.Click          += new EventHandler(uxBrowseOutput_Click);

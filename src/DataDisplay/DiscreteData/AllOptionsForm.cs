@@ -43,9 +43,8 @@ namespace DaqCentral.DataDisplay.DiscreteData
 
             _uxNumColumns = AutoControls.CreateNumericUpDown(initialColumns, 0, 1, 32, 50);
 
-            string[] A = new string[] { "Number of columns:" };
-            Control[] B = new Control[] { _uxNumColumns };
-            TableLayoutPanel columnsPanel = AutoControls.CreateLabelControlTable(A, B);
+            TableLayoutPanel columnsPanel = AutoControls.CreateLabelControlTable(new string[] { "Number of columns:" },
+                                                                                  new Control[] { _uxNumColumns });
 
             TableLayoutPanel masterPanel = new TableLayoutPanel();
             masterPanel.AutoSize = true;

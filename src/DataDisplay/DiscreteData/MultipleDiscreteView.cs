@@ -137,9 +137,8 @@ namespace DaqCentral.DataDisplay.DiscreteData
 
             NewPairDelegate newPair = delegate()
                 {
-                    ISingleDiscreteDataView tdpv = (ISingleDiscreteDataView)CreateNullPanel();
-                    ObjectPanelPair obj = new ObjectPanelPair(tdpv, tdpv.CreateOptionsPanel());
-                    return obj;
+                    ISingleDiscreteDataView view = CreateNullPanel();
+                    return new ObjectPanelPair(view, view.CreateOptionsPanel());
                 };
 
             Icon icon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(DataViewWithOptions._iconResourcePath));

@@ -42,12 +42,12 @@ namespace DaqCentral.DataDisplay.Waveform {
             uxWaveform.UseColorGenerator = true;
             YAxis yAxis = new YAxis();
             uxWaveform.YAxes.Add(yAxis);
-            XAxis xAxis1 = new XAxis();
-            uxWaveform.XAxes.Add(xAxis1);
+            XAxis xAxis = new XAxis();
+            uxWaveform.XAxes.Add(xAxis);
             uxWaveform.InteractionMode = GraphInteractionModes.EditRange;
-            xAxis1.MajorDivisions.LabelFormat = new FormatString(FormatStringMode.Numeric, "0.0000");
-            xAxis1.Mode = AxisMode.AutoScaleExact;
-            xAxis1.InteractionMode = ScaleInteractionMode.Unlocked;
+            xAxis.MajorDivisions.LabelFormat = new FormatString(FormatStringMode.Numeric, "0.0000");
+            xAxis.Mode = AxisMode.AutoScaleExact;
+            xAxis.InteractionMode = ScaleInteractionMode.Unlocked;
             yAxis.Range = new NationalInstruments.UI.Range(initialChannel.SuggestedRange.Minimum, initialChannel.SuggestedRange.Maximum);
             yAxis.Mode = AxisMode.Fixed;
             yAxis.InteractionMode = ScaleInteractionMode.AutoScaleAtRangeBoundaries;

@@ -56,8 +56,8 @@ namespace DaqCentral.Devices.Daq2401.Configuration.TriggersDisplay
             uxDisplayList.SelectionChangeCommitted += delegate(object sender, EventArgs e)
             {
                 uxMainPanel.Controls.RemoveAt(1);
-                TriggerDisplay td0 = (TriggerDisplay)uxDisplayList.SelectedItem;
-                uxMainPanel.Controls.Add(td0.Panel);
+                TriggerDisplay display = (TriggerDisplay)uxDisplayList.SelectedItem;
+                uxMainPanel.Controls.Add(display.Panel);
             };
             TriggerDisplay selected = (TriggerDisplay)uxDisplayList.SelectedItem;
             uxMainPanel.Controls.AddRange(new Control[] { uxDisplayList, selected.Panel });
