@@ -262,8 +262,7 @@ namespace DaqCentral {
         #region device status
         void SetDeviceStatusHandler(IEnumerable<IDevice> list) {
             foreach (IDevice d in list) {
-                IDevice temp = d;
-                temp.DeviceStatusChanged += delegate(DeviceStatus status) {
+                d.DeviceStatusChanged += delegate(DeviceStatus status) {
                     if (DeviceStatus.NotConnected == status) {
                         AcquisitionStopHelper();
                         //When it is show, the user can stop the acquisitition, then close this window

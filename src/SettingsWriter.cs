@@ -41,7 +41,6 @@ namespace DaqCentral
             XmlWriterSettings settings = new XmlWriterSettings();
 
             settings.CheckCharacters = true;
-            settings.CloseOutput = false;
             settings.Encoding = SettingsWriter.FileEncoding;
             settings.CloseOutput = true;
             settings.ConformanceLevel = ConformanceLevel.Auto;

@@ -173,7 +173,7 @@ namespace DaqCentral.DataFile
 
             internal override string DelimitedUnits(string delimiter, bool endingDelimiter)
             {
-                string temp = ""+delimiter+"";
+                string temp = delimiter;
                 if (endingDelimiter)
                     temp += delimiter;
 

@@ -106,9 +106,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
             float desiredRatio = vertical < horizontal ? vertical : horizontal;
 
             float newSize = f.Size * desiredRatio;
-            Font newFont = new Font(f.FontFamily, newSize, f.Style);
-
-            return newFont;
+            return new Font(f.FontFamily, newSize, f.Style);
         }
 
         private string FormatToDecimalPlaces(double data, string units)

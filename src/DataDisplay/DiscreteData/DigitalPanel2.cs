@@ -96,8 +96,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
             float widthRatio = desiredSize.Width / stringSize.Width;
             float ratio = heightRatio < widthRatio ? heightRatio : widthRatio;
             float size = f.Size * ratio;
-            Font newFont = new Font(f.FontFamily, size, f.Style);
-            return newFont;
+            return new Font(f.FontFamily, size, f.Style);
         }
 
 

@@ -19,7 +19,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
 
             _uxMinBox.Value = (decimal)initialMin;
             _uxMaxBox.Value = (decimal)initialMax;
-            _uxDecimalPlaces.Value = (decimal)initialDecimalPlaces;
+            _uxDecimalPlaces.Value = initialDecimalPlaces;
             // Mono ignores the next keystroke in a box whose last update left its text as it was: end on a change
             _uxMinBox.DecimalPlaces = _uxMaxBox.DecimalPlaces = initialDecimalPlaces + 1;
             _uxMinBox.DecimalPlaces = initialDecimalPlaces;

@@ -132,8 +132,7 @@ namespace DaqCentral.DataDisplay.Waveform {
                     tracker = _plotLookup[channel];
                     if (channel.AllDisplayData(out displayData)) {
                         if (tracker.TotalDisplayed == 0 && displayData.Count > 0) {
-                            double timeAtStart = channel.Increment;
-                            tracker.Plot.DefaultStart = timeAtStart * channel.GetTotalStored();
+                            tracker.Plot.DefaultStart = channel.Increment * channel.GetTotalStored();
                         }
                         tracker.Plot.DefaultIncrement = channel.Increment;
                         tracker.TotalDisplayed += displayData.Count;

@@ -50,13 +50,9 @@ namespace DaqCentral.Devices.Daq2401 {
 
 
             for (int i = 1; i <= NumberNumberedChannels; ++i) {
-                SingleEndedChannel LowChannel = null;
-                SingleEndedChannel HighChannel = null;
-                DifferentialChannel DiffChannel = null;
-
-                LowChannel = new SingleEndedChannel(i, seLowConfig, null, null, this);
-                HighChannel = new SingleEndedChannel(i, seHighConfig, LowChannel, null, this);
-                DiffChannel = new DifferentialChannel(i, diffConfig, HighChannel, LowChannel, this);
+                SingleEndedChannel LowChannel = new SingleEndedChannel(i, seLowConfig, null, null, this);
+                SingleEndedChannel HighChannel = new SingleEndedChannel(i, seHighConfig, LowChannel, null, this);
+                DifferentialChannel DiffChannel = new DifferentialChannel(i, diffConfig, HighChannel, LowChannel, this);
 
                 _allLogicalChannels.Add(LowChannel);
                 _allLogicalChannels.Add(HighChannel);
@@ -119,7 +115,7 @@ namespace DaqCentral.Devices.Daq2401 {
                 if (activeChannelCount == 0) {// always at least 1
                     activeChannelCount = 1;
                 }
-                return this.MaximumScanRate / (double)(activeChannelCount);
+                return this.MaximumScanRate / activeChannelCount;
             }
         }
 
@@ -427,8 +423,7 @@ namespace DaqCentral.Devices.Daq2401 {
                     string dir = Path.GetDirectoryName(path);
                     string simple = Path.GetFileNameWithoutExtension(path);
                     string ext = Path.GetExtension(path);
-                    DateTime now = DateTime.Now;
-                    string timeStamp = now.ToString("yyyy-MMdd-HHmm-ss");
+                    string timeStamp = DateTime.Now.ToString("yyyy-MMdd-HHmm-ss");
 
                     path = dir + Path.DirectorySeparatorChar + simple + " " + timeStamp + ext;
                 }

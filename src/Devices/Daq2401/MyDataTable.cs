@@ -68,8 +68,7 @@ namespace DaqCentral.Devices.Daq2401
             {
                 nameList.Add(name);
             }
-            MyDataTable copy = new MyDataTable(nameList);
-            return copy;
+            return new MyDataTable(nameList);
         }
 
         internal List<double> GetColumn(string name)

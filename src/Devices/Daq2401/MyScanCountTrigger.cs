@@ -41,8 +41,7 @@ namespace DaqCentral.Devices.Daq2401 {
 		internal override void ReadSettings(Daq2401Device device, XmlReader reader) {
 			while (reader.Read()) {
 				if (reader.IsStartElement("Count")) {
-					int value = reader.ReadElementContentAsInt();
-					Count = value;
+					Count = reader.ReadElementContentAsInt();
 				}
 			}
 		}

@@ -29,8 +29,7 @@ namespace DaqCentral.Devices.Daq2401
         {
             if (trigger.GetType() == typeof(T))
             {
-                T t = (T)trigger;
-                return (T)t.Copy();
+                return (T)trigger.Copy();
             }
             return new T();
         }

@@ -16,8 +16,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration {
         internal ColumnInfo this[ColumnName columnName] {
             get {
                 try {
-                    ColumnInfo value = _list[(int)columnName];
-                    return value;
+                    return _list[(int)columnName];
                 } catch (System.ArgumentOutOfRangeException) {
                     throw new System.NotImplementedException(
                         string.Format("Behavior not defined for Column Name {0}", columnName));
@@ -28,8 +27,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration {
         internal ColumnInfo this[int columnIndex] {
             get {
                 try {
-                    ColumnInfo value = _list[columnIndex];
-                    return value;
+                    return _list[columnIndex];
                 } catch (System.ArgumentOutOfRangeException) {
                     throw new System.NotImplementedException(
                         string.Format("Behavior not defined for Column Index {0}", columnIndex));

@@ -38,7 +38,6 @@ internal ConfigView(Daq2401Device device, bool simulatorSettings) {
 	FormBorderStyle = FormBorderStyle.FixedDialog;
 	Icon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream("DaqCentral.icons.OptionsHS.ico"));
 	TabControl tabs = new TabControl();
-	tabs.Size = Size;
 	tabs.Size = new Size(750, (simulatorSettings ? 560 : 605));
 	//First tab - channels
 	TabPage channels = new TabPage("Channels");

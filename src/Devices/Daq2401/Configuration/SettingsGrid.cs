@@ -191,8 +191,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
 
         private string SDPopulate(LogicalChannel channel)
         {
-            string s = channel.Differential ? SingleDiffStrings.Items.Differential : SingleDiffStrings.Items.SingleEnded;
-            return s;
+            return channel.Differential ? SingleDiffStrings.Items.Differential : SingleDiffStrings.Items.SingleEnded;
         }
 
         private void SDUpdate(object sender, EventArgs e)
@@ -244,9 +243,8 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             MyInputRangeInfo oldInputRangeInfo = MyInputRangeInfo.Lookup(oldInputRange);
             if (oldInputRangeInfo.IsThermocouple)
             {
-                InputRange temp = InputRange.BiPolar10Volts;
                 cell.Value = _inputRangeLookup.RightLookup(InputRange.BiPolar10Volts);
-                lowChannelRow.Cells[_columnInfo[ColumnName.Units].Index].Value = _defaultUnitsCallback(temp);
+                lowChannelRow.Cells[_columnInfo[ColumnName.Units].Index].Value = _defaultUnitsCallback(InputRange.BiPolar10Volts);
             }
 
             // insert the pair
@@ -281,8 +279,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
 
         private string OnOffPopulate(LogicalChannel channel)
         {
-            string s = channel.On ? OnOffStrings.Items.On : OnOffStrings.Items.Off;
-            return s;
+            return channel.On ? OnOffStrings.Items.On : OnOffStrings.Items.Off;
         }
 
         private string InputRangePopulate(LogicalChannel channel)
