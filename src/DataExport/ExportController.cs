@@ -101,7 +101,7 @@ namespace DaqCentral.DataExport {
                     }
                     List<string> nicknames = headerContents.Nicknames;
                     List<string> unitList = headerContents.Units;
-                    double increment100Ns = headerContents.Increment * 1E7;
+                    double increment100Ns = headerContents.Increment * TimeSpan.TicksPerSecond;
                     long incrementLong = (long)Math.Round(increment100Ns, 0);
                     TimeSpan span = new TimeSpan(incrementLong);
 

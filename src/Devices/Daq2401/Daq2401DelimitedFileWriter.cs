@@ -58,21 +58,20 @@ namespace DaqCentral.Devices.Daq2401
         {
             _startTime = time;
             _elapsedTime = time;
-            double i = increment * 10000000;
-            long ticks = (long)Math.Round(i, 0);
+            long ticks = (long)Math.Round(increment * TimeSpan.TicksPerSecond, 0);
             _increment = new TimeSpan(ticks);
 
             _writer.Write("Start Time" + _delimiterString + _startTime.ToString() + Environment.NewLine);
             _writer.Write(_timeStyle.DelimitedColumnHeaders(_delimiterString, false));
-            for (int i1 = 0; i1 < _channelList.Count; i1++)
+            for (int i = 0; i < _channelList.Count; i++)
             {
-                _writer.Write(_delimiterString + _channelList[i1].Nickname);
+                _writer.Write(_delimiterString + _channelList[i].Nickname);
             }
             _writer.Write(Environment.NewLine);
             _writer.Write(_timeStyle.DelimitedUnits(_delimiterString, false));
-            for (int i2 = 0; i2 < _channelList.Count; i2++)
+            for (int i = 0; i < _channelList.Count; i++)
             {
-                _writer.Write(_delimiterString + _channelList[i2].UnitsLabel);
+                _writer.Write(_delimiterString + _channelList[i].UnitsLabel);
             }
             _writer.Write(Environment.NewLine);
         }
