@@ -64,9 +64,9 @@ namespace DaqCentral.Utilities
             return table;
         }
 
-        internal static TableLayoutPanel CreateLabelControlTable(String[] labels, Control[] controls1, Control[] controls2)
+        internal static TableLayoutPanel CreateLabelControlTable(String[] labels, Control[] controls, Control[] helpControls)
         {
-            if (labels.Length != controls1.Length || labels.Length != controls2.Length)
+            if (labels.Length != controls.Length || labels.Length != helpControls.Length)
             {
                 throw new ArgumentException("Number of labels must match number of controls.");
             }
@@ -82,8 +82,8 @@ namespace DaqCentral.Utilities
                 label = CreateLabel(labels[i]);
                 label.Anchor = AnchorStyles.Right;
                 table.Controls.Add(label, 0, i);
-                table.Controls.Add(controls1[i], 1, i);
-                table.Controls.Add(controls2[i], 2, i);
+                table.Controls.Add(controls[i], 1, i);
+                table.Controls.Add(helpControls[i], 2, i);
             }
 
             return table;

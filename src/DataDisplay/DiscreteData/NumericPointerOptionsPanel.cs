@@ -64,10 +64,10 @@ namespace DaqCentral.DataDisplay.DiscreteData
         {
             get
             {
-                NumericUpDown box1 = Utilities.AutoControls.CreateNumericUpDown(0, 0, decimal.MinValue, decimal.MaxValue, 50);
-                NumericUpDown box2 = Utilities.AutoControls.CreateNumericUpDown(15, 0, decimal.MinValue, decimal.MaxValue, 50);
-                NumericUpDown box3 = Utilities.AutoControls.CreateNumericUpDown(2, 0, 0, 4, 60);
-                return new Control[] { box1, box2, box3 };
+                NumericUpDown minBox = Utilities.AutoControls.CreateNumericUpDown(0, 0, decimal.MinValue, decimal.MaxValue, 50);
+                NumericUpDown maxBox = Utilities.AutoControls.CreateNumericUpDown(15, 0, decimal.MinValue, decimal.MaxValue, 50);
+                NumericUpDown decimalPlacesBox = Utilities.AutoControls.CreateNumericUpDown(2, 0, 0, 4, 60);
+                return new Control[] { minBox, maxBox, decimalPlacesBox };
             }
         }
         private static string[] TableStrings { get { return new string[] { "Min:", "Max:", "Decimal Places:" }; } }

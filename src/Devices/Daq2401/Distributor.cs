@@ -38,7 +38,7 @@ namespace DaqCentral.Devices.Daq2401 {
 
             // firmware hack
             // use local copy of _stopRequest to make sure all bytes accounted for
-            bool firmwareHack = _stopRequest;
+            bool stopRequested = _stopRequest;
             
             int scanCount = _fifo.Count;
             for (int i = 0; i < scanCount; ++i) {
@@ -107,7 +107,7 @@ namespace DaqCentral.Devices.Daq2401 {
                 _dataStore.AddScan(convertedScan);
             }
 
-            if (!firmwareHack) {
+            if (!stopRequested) {
                 _readTimer.Enabled = true;
             }
             else {            

@@ -11,8 +11,7 @@ namespace DaqCentral.Devices.Daq2401
         // The static constructor fills a dictionary by which individual
         // instances of this class are accessed.
         private static Dictionary<InputRange, MyInputRangeInfo> _lookup;
-        static
-        MyInputRangeInfo()
+        static MyInputRangeInfo()
         {
             // An input range without an entry in the dictionary makes
             // Lookup report at runtime that it is not supported.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 namespace DaqCentral.Devices.Daq2401.Configuration {
-    //Our columnInfoBuddy class designed to make the code that creates and loads the grid more readable and maintainable
+    //The grid's column infos, collected to make the code that creates and loads the grid more readable and maintainable
     internal class ColumnInfoCollection {
         private List<ColumnInfo> _list;
 

@@ -313,9 +313,9 @@ namespace DaqCentral.Devices.Daq2401.Configuration
                 MyInputRangeInfo rangeInfo = MyInputRangeInfo.Lookup(inputRange);
                 if (rangeInfo.IsThermocouple)
                 {
-                    DataGridViewCell isDifferential = clickedRow.Cells[_columnInfo[ColumnName.SingleDiff].Index];
+                    DataGridViewCell singleDiff = clickedRow.Cells[_columnInfo[ColumnName.SingleDiff].Index];
                     // only a channel that is part of a pair can be combined
-                    if (isDifferential.Value.ToString() == SingleDiffStrings.Items.SingleEnded && _device.Pairs.ContainsKey(clickedRow.Channel))
+                    if (singleDiff.Value.ToString() == SingleDiffStrings.Items.SingleEnded && _device.Pairs.ContainsKey(clickedRow.Channel))
                     {
                         SwapSingleToDiff(clickedRow, _copyExcludes);
                         DataGridViewCell diffRange = _rowLookup[_device.Pairs[clickedRow.Channel].Differential].Cells[_columnInfo[ColumnName.InputRange].Index];
