@@ -117,40 +117,40 @@ namespace DaqCentral.Devices.Daq2401.Configuration
 
         private void InitializeColumnSchema()
         {
-            _nameInfo = new ReadOnlyTextBoxColumnInfo(0,
+            _nameInfo = new ReadOnlyTextBoxColumnInfo((int)ColumnName.Name,
                                                        "Channel",
                                                        NamePopulate);
-            _nicknameInfo = new TextBoxColumnInfo(1,
+            _nicknameInfo = new TextBoxColumnInfo((int)ColumnName.Nickname,
                                                   "Nickname",
                                                   false,
                                                   NicknamePopulate,
                                                   delegate(object e, EventArgs f) { });
-            _unitsInfo = new TextBoxColumnInfo(2,
+            _unitsInfo = new TextBoxColumnInfo((int)ColumnName.Units,
                                                "Units",
                                                false,
                                                UnitsPopulate,
                                                delegate(object e, EventArgs f) { });
-            _onOffInfo = new ComboBoxColumnInfo(3,
+            _onOffInfo = new ComboBoxColumnInfo((int)ColumnName.OnOff,
                                                 "On/Off",
                                                 OnOffStrings.Array,
                                                 OnOffPopulate,
                                                 delegate(object e, EventArgs f) { });
-            _singleDiffInfo = new ComboBoxColumnInfo(4,
+            _singleDiffInfo = new ComboBoxColumnInfo((int)ColumnName.SingleDiff,
                                                      "Single/Diff",
                                                      SingleDiffStrings.Array,
                                                      SDPopulate,
                                                      SDUpdate);
-            _inputRangeInfo = new ComboBoxColumnInfo(5,
+            _inputRangeInfo = new ComboBoxColumnInfo((int)ColumnName.InputRange,
                                                      "Range",
                                                      _inputRangeStrings,
                                                      InputRangePopulate,
                                                      InputRangeUpdate);
-            _scaleInfo = new TextBoxColumnInfo(6,
+            _scaleInfo = new TextBoxColumnInfo((int)ColumnName.Scale,
                                                "Scale",
                                                true,
                                                ScalePopulate,
                                                delegate(object e, EventArgs f) { });
-            _offsetInfo = new TextBoxColumnInfo(7,
+            _offsetInfo = new TextBoxColumnInfo((int)ColumnName.Offset,
                                                 "Offset",
                                                 true,
                                                 OffsetPopulate,
