@@ -249,12 +249,12 @@ namespace DaqCentral.Devices.Daq2401.Configuration
 
             // insert the pair
             _gridView.Rows.Insert(index, _rowLookup[pair.High]);
-            _gridView.Rows.Insert(index, _rowLookup[pair.Low]);
+            _gridView.Rows.Insert(index, lowChannelRow);
             _gridView.Rows.Remove(_rowLookup[pair.Differential]);
             // a row shown again may still hold what was picked on it before it was hidden
             _rowLookup[pair.High].Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
-            _rowLookup[pair.Low].Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
-            _gridView[_columnInfo[ColumnName.SingleDiff].Index, _rowLookup[pair.Low].Index].Selected = true;
+            lowChannelRow.Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.SingleEnded;
+            _gridView[_columnInfo[ColumnName.SingleDiff].Index, lowChannelRow.Index].Selected = true;
         }
 
         private void SwapSingleToDiff(SettingsGridRow clickedRow, int[] copyExcludes)
@@ -270,11 +270,11 @@ namespace DaqCentral.Devices.Daq2401.Configuration
             diffChannelRow.Cells[_columnInfo[ColumnName.SingleDiff].Index].Value = SingleDiffStrings.Items.Differential;
 
             // insert diff channel and remove the old channels
-            _gridView.Rows.Insert(index, _rowLookup[pair.Differential]);
+            _gridView.Rows.Insert(index, diffChannelRow);
             _gridView.Rows.Remove(_rowLookup[pair.High]);
             _gridView.Rows.Remove(_rowLookup[pair.Low]);
 
-            _gridView[_columnInfo[ColumnName.SingleDiff].Index, _rowLookup[pair.Differential].Index].Selected = true;
+            _gridView[_columnInfo[ColumnName.SingleDiff].Index, diffChannelRow.Index].Selected = true;
         }
 
         private string OnOffPopulate(LogicalChannel channel)
