@@ -52,84 +52,88 @@ namespace DaqCentral {
             //fetch the list of devices connected to the system
             List<Device> connectedDevices = new List<Device>(Device.FindConnectedDevices());
 
-            //delete device from _deviceList if it's not in the list of connected devices
-            bool simulatorFound = false;
-            _deviceList.RemoveAll(delegate(IDevice currentDevice) {
-                 //check whether the device is in the device list
-                 //if return true, it will be deleted from _deviceLIst
-                bool found = false;
-                if (currentDevice.DeviceType == DeviceType.DAQUSB2401DEMO) {
-                    found = true;
-                    simulatorFound = true;
-                } else {
-                    foreach (Device connected in connectedDevices) {
-                        Daq2401Real temp = new DaqCentral.Devices.Daq2401.Daq2401Real(connected.SerialNumber);
-                        if (currentDevice.IsSameDeviceAs(temp)) {
+            lock (_deviceList) {
+                //delete device from _deviceList if it's not in the list of connected devices
+                bool simulatorFound = false;
+                _deviceList.RemoveAll(delegate(IDevice currentDevice) {
+                     //check whether the device is in the device list
+                     //if return true, it will be deleted from _deviceLIst
+                    bool found = false;
+                    if (currentDevice.DeviceType == DeviceType.DAQUSB2401DEMO) {
+                        found = true;
+                        simulatorFound = true;
+                    } else {
+                        foreach (Device connected in connectedDevices) {
+                            Daq2401Real temp = new DaqCentral.Devices.Daq2401.Daq2401Real(connected.SerialNumber);
+                            if (currentDevice.IsSameDeviceAs(temp)) {
+                                found = true;
+                                break;
+                            }
+                        }
+                    }
+                    return !found;
+                });
+
+                //add device into _deviceList if it is found but not in the _deviceList
+                List<IDevice> newDevices = new List<IDevice>();
+                foreach (Device connected in connectedDevices) {
+                    bool found = false;
+                    IDevice temp = new DaqCentral.Devices.Daq2401.Daq2401Real(connected.SerialNumber);
+                    foreach (IDevice current in _deviceList) {
+                        if (temp.IsSameDeviceAs(current)) {
                             found = true;
                             break;
                         }
                     }
-                }
-                return !found;
-            });
 
-            //add device into _deviceList if it is found but not in the _deviceList
-            List<IDevice> newDevices = new List<IDevice>();
-            foreach (Device connected in connectedDevices) {
-                bool found = false;
-                IDevice temp = new DaqCentral.Devices.Daq2401.Daq2401Real(connected.SerialNumber);
-                foreach (IDevice current in _deviceList) {
-                    if (temp.IsSameDeviceAs(current)) {
-                        found = true;
-                        break;
+                    if (!found) {
+                        newDevices.Add(temp);
                     }
                 }
-
-                if (!found) {
-                    newDevices.Add(temp);
+                if (!simulatorFound) {
+                    newDevices.Add(new Daq2401Demo("DAQ2401DEMO"));
                 }
-            }
-            if (!simulatorFound) {
-                newDevices.Add(new Daq2401Demo("DAQ2401DEMO"));
-            }
 
-            //try to find previous files
-            SettingsReader reader = new SettingsReader();
-            {
-                List<IDevice> savedDevices = new List<IDevice>();
+                //try to find previous files
+                SettingsReader reader = new SettingsReader();
+                {
+                    List<IDevice> savedDevices = new List<IDevice>();
 
-                //try to read the settings
-                try {
-                    savedDevices = reader.ReadSettingsFromFile(LastUsedSettingsPath, _globalSettings);
+                    //try to read the settings
+                    try {
+                        savedDevices = reader.ReadSettingsFromFile(LastUsedSettingsPath, _globalSettings);
 
-                    //if success, update the newDevices
-                    foreach (IDevice s in savedDevices) {
-                        for (int i = 0; i < newDevices.Count; i++) {
-                            if (newDevices[i].IsSameDeviceAs(s)) {
-                                newDevices[i] = s;
+                        //if success, update the newDevices
+                        foreach (IDevice s in savedDevices) {
+                            for (int i = 0; i < newDevices.Count; i++) {
+                                if (newDevices[i].IsSameDeviceAs(s)) {
+                                    newDevices[i] = s;
+                                }
                             }
                         }
-                    }
-                } catch (Exception) { }
+                    } catch (Exception) { }
 
-                SetDeviceStatusHandler(newDevices);
+                    SetDeviceStatusHandler(newDevices);
 
-                _deviceList.AddRange(newDevices);
-                _view.FillDeviceList(_deviceList);
+                    _deviceList.AddRange(newDevices);
+                    _view.FillDeviceList(new List<IDevice>(_deviceList));
 
-                _view.SetStatusMessage("");
-                _view.Unlock();
+                    _view.SetStatusMessage("");
+                    _view.Unlock();
+                }
             }
         }
 
         void _displayTimer_Tick(object sender, EventArgs e) {
-            foreach (IDevice device in _deviceList) {
-                if (device.IsAcquiring) {
-                    device.GrabDisplayData();
-                    foreach (IDataDisplayController display in _displayList) {
-                        display.UpdateData();
+            lock (_deviceList) {
+                foreach (IDevice device in _deviceList) {
+                    if (device.IsAcquiring) {
+                        device.GrabDisplayData();
+                        foreach (IDataDisplayController display in _displayList) {
+                            display.UpdateData();
+                        }
+                        device.DeleteDisplayData();
                     }
-                    device.DeleteDisplayData();
                 }
             }
         }

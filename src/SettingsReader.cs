@@ -35,66 +35,71 @@ namespace DaqCentral
         {
             List<IDevice> deviceList = new List<IDevice>();
 
-            Stream inStream = new FileStream(path, FileMode.Open);
+            Stream inStream = new FileStream(path, FileMode.Open, FileAccess.Read);
             XmlReader xmlInput = XmlReader.Create(inStream, _settings);
-
-            /* Assumption of Settings file version = 0.0 */
-
-            xmlInput.Read(); // Move to Document node
-            xmlInput.ReadToFollowing("Settings"); // Move to Settings node
-
-            // Advance to settingsVersion attribute
-            if (xmlInput.MoveToAttribute("settingsVersion"))
+            try
             {
-                xmlInput.MoveToElement();
-            }
 
-            // Advance to assemblyVersion attribute
-            if (xmlInput.MoveToAttribute("assemblyVersion"))
-            {
-                xmlInput.MoveToElement();
-            }
+                /* Assumption of Settings file version = 0.0 */
 
-            while (xmlInput.Read())
-            {
-                if (xmlInput.IsStartElement("GlobalSettings")
-                    && readGlobalSettings == true)
+                xmlInput.Read(); // Move to Document node
+                xmlInput.ReadToFollowing("Settings"); // Move to Settings node
+
+                // Advance to settingsVersion attribute
+                if (xmlInput.MoveToAttribute("settingsVersion"))
                 {
-                    XmlReader subInput = xmlInput.ReadSubtree();
-                    globalSettings.ReadSettings(subInput);
+                    xmlInput.MoveToElement();
                 }
-                else if (xmlInput.IsStartElement("DeviceList"))
-                {                    
-                    XmlReader subInput = xmlInput.ReadSubtree();
 
-                    while (subInput.Read())
+                // Advance to assemblyVersion attribute
+                if (xmlInput.MoveToAttribute("assemblyVersion"))
+                {
+                    xmlInput.MoveToElement();
+                }
+
+                while (xmlInput.Read())
+                {
+                    if (xmlInput.IsStartElement("GlobalSettings")
+                        && readGlobalSettings == true)
                     {
-                        if (subInput.IsStartElement("Device"))
+                        XmlReader subInput = xmlInput.ReadSubtree();
+                        globalSettings.ReadSettings(subInput);
+                    }
+                    else if (xmlInput.IsStartElement("DeviceList"))
+                    {                    
+                        XmlReader subInput = xmlInput.ReadSubtree();
+
+                        while (subInput.Read())
                         {
-                            if (subInput.MoveToAttribute("type"))
+                            if (subInput.IsStartElement("Device"))
                             {
-                                if (subInput.ReadContentAsString() == DeviceType.DAQUSB2401.ToString())
+                                if (subInput.MoveToAttribute("type"))
                                 {
-                                    subInput.MoveToElement();
-                                    IDevice device = Deserialize.ReadDevice(subInput.ReadSubtree(), false);
-                                    if (device != null) deviceList.Add(device);
-                                }
-                                else if (subInput.ReadContentAsString() == DeviceType.DAQUSB2401DEMO.ToString())
-                                {
-                                    subInput.MoveToElement();
-                                    IDevice device = Deserialize.ReadDevice(subInput.ReadSubtree(), true);
-                                    if (device != null) deviceList.Add(device);
+                                    if (subInput.ReadContentAsString() == DeviceType.DAQUSB2401.ToString())
+                                    {
+                                        subInput.MoveToElement();
+                                        IDevice device = Deserialize.ReadDevice(subInput.ReadSubtree(), false);
+                                        if (device != null) deviceList.Add(device);
+                                    }
+                                    else if (subInput.ReadContentAsString() == DeviceType.DAQUSB2401DEMO.ToString())
+                                    {
+                                        subInput.MoveToElement();
+                                        IDevice device = Deserialize.ReadDevice(subInput.ReadSubtree(), true);
+                                        if (device != null) deviceList.Add(device);
+                                    }
                                 }
                             }
                         }
-                    }
                     
-                    subInput.Close();
+                        subInput.Close();
+                    }
                 }
             }
-
-            xmlInput.Close();
-            inStream.Close();
+            finally
+            {
+                xmlInput.Close();
+                inStream.Close();
+            }
 
             return deviceList;
         }

@@ -146,7 +146,6 @@ namespace DaqCentral.DataExport {
                     int nextToFill = 0;
                     int dataCount = data.Count;
                     int interval = (dataCount >= 10) ? dataCount / 10 : 1;
-                    int report = 0;
 
                     DateTime currTime = headerContents.StartTime;
                     
@@ -170,8 +169,7 @@ namespace DaqCentral.DataExport {
 
                         //notify the progress
                         if (i % interval == 0) {
-                            ProgressChanged(report);
-                            report += 10;
+                            ProgressChanged((int)(i * 100L / dataCount));
                         }
                     } //end of all data
                 } finally {

@@ -24,7 +24,7 @@ namespace DaqCentral.DataFile
 
             try
             {
-                stream = new FileStream(_filePath, FileMode.Open);
+                stream = new FileStream(_filePath, FileMode.Open, FileAccess.Read);
             }
             catch
             {
@@ -92,7 +92,7 @@ namespace DaqCentral.DataFile
 
             try
             {
-                stream = new FileStream(_filePath, FileMode.Open);
+                stream = new FileStream(_filePath, FileMode.Open, FileAccess.Read);
             }
             catch
             {
@@ -107,7 +107,15 @@ namespace DaqCentral.DataFile
 
                     HeaderContents header;
 
-                    MyError e = this.HelperReadHeaderInfo(reader, out header);
+                    MyError e;
+                    try
+                    {
+                        e = this.HelperReadHeaderInfo(reader, out header);
+                    }
+                    catch (IOException)
+                    {
+                        return DataFileError.FileOpenError; // not a data file
+                    }
                     if (e.IsError)
                     {
                         return e;
@@ -147,7 +155,7 @@ namespace DaqCentral.DataFile
 
             try
             {
-                stream = new FileStream(_filePath, FileMode.Open);
+                stream = new FileStream(_filePath, FileMode.Open, FileAccess.Read);
             }
             catch
             {
@@ -161,7 +169,15 @@ namespace DaqCentral.DataFile
 
                     HeaderContents header;
 
-                    MyError e = this.HelperReadHeaderInfo(reader, out header);
+                    MyError e;
+                    try
+                    {
+                        e = this.HelperReadHeaderInfo(reader, out header);
+                    }
+                    catch (IOException)
+                    {
+                        return DataFileError.FileOpenError; // not a data file
+                    }
                     if (e.IsError)
                     {
                         return e;

@@ -49,6 +49,9 @@ namespace DaqCentral.Tests
                     Assert.Equal(new[] { DeviceStatus.Thinking, DeviceStatus.WaitingForStartTrigger, DeviceStatus.Acquiring }, seen.Select(s => s.Item1));
                     Assert.True(seen[2].Item2 >= when.AddMilliseconds(-20), "triggered before its time");
                 }
+                // a second start leaves the running acquisition alone
+                Assert.Same(Daq2401Error.AlreadyAcquiring, ((IDevice)device).StartAcquisition());
+                Assert.Same(DeviceStatus.Acquiring, device.DeviceStatus);
             }
             finally
             {

@@ -83,8 +83,10 @@ namespace DaqCentral.Tests
             form.Show();
             ((ChannelSettingsPanel)typeof(ConfigView).GetField("_channelSettingsPanel", BindingFlags.NonPublic | BindingFlags.Instance)
                 .GetValue(form)).ImportSettings(saved);
-            ((TriggerPanel)typeof(ConfigView).GetField("_triggersPanel", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(form)).ImportSettings(saved);
+            TriggerPanel triggers = (TriggerPanel)typeof(ConfigView).GetField("_triggersPanel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            Control replaced = triggers.Controls[0];
+            triggers.ImportSettings(saved);
+            Assert.True(replaced.IsDisposed);
             Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
             Assert.True(device.LogicallyAvailableChannels[0].On);
             Assert.Equal("ch0", device.LogicallyAvailableChannels[0].Nickname);
@@ -92,6 +94,8 @@ namespace DaqCentral.Tests
             // re-opened and OK again, the level trigger stays on the configured device's AN3D
             form = device.CreateConfigurationForm();
             form.Show();
+            Form import = Ui.AnswerDialog(Ui.Find<Button>(form).Single(b => b.Text == "Import").PerformClick, dialog => dialog.Close());
+            Assert.True(import.IsDisposed);
             Ui.Find<Button>(form).Single(b => b.Text == "OK").PerformClick();
             Assert.Same(device.ChannelByTrueName("AN3D"), ((MyLevelTrigger)device.StartTrigger).Channel);
         }

@@ -101,6 +101,57 @@ namespace DaqCentral.Tests
         }
 
         [Fact]
+        public void DigitalReadoutsWithUnitsTakeNewDecimalPlaces()
+        {
+            foreach (IDataDisplayController display in new IDataDisplayController[] {
+                new MultipleDiscreteController<DigitalPanel2>("Digital", "Options", _devices),
+                new MultipleDiscreteController<DigitalPanel>("Digital", "Options", _devices) })
+            {
+                double shown = Math.Round(Feed(display), 2, MidpointRounding.AwayFromZero);
+                DiscreteDataPanel panel = Ui.Find<DiscreteDataPanel>(display.Form).Single();
+                panel.UpdateFromOptions(new DigitalOptionsPanel(_devices, _device.LogicallyAvailableChannels[0], 4));
+                string text = panel is DigitalPanel2 ? (string)typeof(DigitalPanel2).GetField("_text", Hidden).GetValue(panel)
+                    : ((Control)typeof(DiscreteDataPanel).GetField("_control", Hidden).GetValue(panel)).Text;
+                Assert.Equal(shown.ToString("0.0000") + " C", text);
+                display.Form.Close();
+            }
+        }
+
+        [Fact]
+        public void FewerDecimalPlacesRoundTheRangeAsShown()
+        {
+            NumericPointerOptionsPanel options = new NumericPointerOptionsPanel(_devices, _device.LogicallyAvailableChannels[0], 1.25, 15.75, 2);
+            Ui.Find<NumericUpDown>(options).Last().Value = 1;
+            Assert.Equal(new[] { 1.3, 15.8 }, new[] { options.Minimum, options.Maximum });
+        }
+
+        [Fact]
+        public void OptionsDialogsAndTheDisplaysRemovedThereAreDisposed()
+        {
+            Form table = ((IDataDisplayController)new TableController(_devices)).Form;
+            table.Show();
+            Assert.True(Ui.AnswerDialog(Ui.Find<Button>(table).Single().PerformClick, dialog => dialog.Close()).IsDisposed);
+            table.Close();
+
+            foreach (IDataDisplayController display in new IDataDisplayController[] {
+                new MultipleDiscreteController<GaugePanel>("Gauges", "Options", _devices), new WaveformController(_devices) })
+            {
+                display.Form.Show();
+                Control shown = Ui.Find<Control>(display.Form).First(c => c is GaugePanel || c is WaveformPanel);
+                Form options = Ui.AnswerDialog(Ui.Find<Button>(display.Form).First().PerformClick, dialog =>
+                {
+                    TreeView tree = Ui.Find<TreeView>(dialog).Single();
+                    tree.SelectedNode = tree.Nodes[0];
+                    Ui.Find<Button>(dialog)[1].PerformClick();    // remove
+                    Ui.Find<Button>(dialog).Single(b => b.Text == "OK").PerformClick();
+                });
+                Assert.True(options.IsDisposed);
+                Assert.True(shown.IsDisposed);
+                display.Form.Close();
+            }
+        }
+
+        [Fact]
         public void TableShowsTheLatestScan()
         {
             IDataDisplayController display = new TableController(_devices);

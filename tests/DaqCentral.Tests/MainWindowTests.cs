@@ -26,11 +26,14 @@ namespace DaqCentral.Tests
             try
             {
                 MainView view = new MainView();
-                ListBox list = ShowAndDetect(view);
-                Assert.Equal("DAQ2401DEMO", list.Items.Cast<object>().Single().ToString());
-
                 ToolStripItem detect = view.MainMenuStrip.Items.OfType<ToolStripMenuItem>()
                     .SelectMany(m => m.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Text == "Detect Devices");
+                view.Show();
+                detect.PerformClick();    // a second detection while the start's runs
+                ListBox list = ShowAndDetect(view);
+                Ui.WaitUntil(() => false, 1);
+                Assert.Equal("DAQ2401DEMO", list.Items.Cast<object>().Single().ToString());
+
                 list.SelectedIndex = -1;
                 detect.PerformClick();
                 Assert.True(Ui.WaitUntil(() => list.SelectedIndex == 0 && list.Enabled, 10), "detection did not refill the list");

@@ -78,6 +78,7 @@ namespace DaqCentral.Tests
             {
                 view.Open(path);
                 Assert.Equal("Error Opening Config File", view.ErrorTitle);
+                using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }  // the reader let go of it
             }
             finally
             {
@@ -94,7 +95,7 @@ namespace DaqCentral.Tests
             Daq2401BinaryFileWriter writer = new Daq2401BinaryFileWriter(device.SelectedChannels, from);
             writer.WriteHeader();
             writer.WriteTimingInfo(start, 0.5);
-            foreach (double value in new[] { 1.5, 2.5, 3.5, 4.5 })
+            foreach (double value in new[] { 1.5, 2.5, 3.5, 4.5, 5.5, 6.5, 7.5, 8.5, 9.5, 10.5, 11.5, 12.5 })
             {
                 writer.WriteData(value);
             }
@@ -103,8 +104,15 @@ namespace DaqCentral.Tests
             {
                 Ui.WithCommaDecimals(() =>
                 {
-                    Assert.Same(MyError.NoError, Export(from, to));
-                    Assert.Equal(new[] { "Start Time," + start, "Elapsed Time,ch0,ch1", "seconds,C,C", "0.0000,1.5,2.5", "0.5000,3.5,4.5" }, File.ReadAllLines(to));
+                    ExportSpy view = new ExportSpy();
+                    // another reader holds the data file open
+                    using (File.Open(from, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        Assert.Same(MyError.NoError, Export(from, to, view));
+                    }
+                    Assert.Equal(new[] { "Start Time," + start, "Elapsed Time,ch0,ch1", "seconds,C,C", "0.0000,1.5,2.5", "0.5000,3.5,4.5",
+                        "1.0000,5.5,6.5", "1.5000,7.5,8.5", "2.0000,9.5,10.5", "2.5000,11.5,12.5" }, File.ReadAllLines(to));
+                    Assert.InRange(view.MaxProgress, 0, 100);
                 });
             }
             finally
@@ -127,6 +135,10 @@ namespace DaqCentral.Tests
             try
             {
                 Assert.Same(DataFileError.FileOpenError, Export(text, to));
+                List<double> data;
+                List<List<double>> selected;
+                Assert.Same(DataFileError.FileOpenError, new BinaryFileReader(text).ReadData(out data));
+                Assert.Same(DataFileError.FileOpenError, new BinaryFileReader(text).ReadSelectedData(new List<string> { "ch0" }, out selected));
                 Assert.Same(DataFileError.FileVersion, Export(other, to));
                 Assert.Same(ExportError.OutputFile, Export(other, Path.Combine(Ui.TempPath(""), "out.csv")));
             }
@@ -136,10 +148,10 @@ namespace DaqCentral.Tests
             }
         }
 
-        static MyError Export(string from, string to)
+        static MyError Export(string from, string to, ExportSpy view = null)
         {
             ExportController controller = new ExportController(new GlobalSettings());
-            ExportSpy view = new ExportSpy();
+            view = view ?? new ExportSpy();
             typeof(ExportController).GetField("_view", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, view);
             controller.ExportRequest(from, to, Delimiter.Comma, TimeStyle.ElapsedTime);
             Assert.True(view.Done.Wait(10000), "export did not finish");
@@ -200,6 +212,7 @@ namespace DaqCentral.Tests
         {
             internal readonly ManualResetEventSlim Done = new ManualResetEventSlim();
             internal MyError Error;
+            internal int MaxProgress;
 
             public void ExportDone(MyError error)
             {
@@ -209,7 +222,7 @@ namespace DaqCentral.Tests
 
             public void ExportStarting() { }
 
-            public void SetProgress(int progressPercentage) { }
+            public void SetProgress(int progressPercentage) { MaxProgress = Math.Max(MaxProgress, progressPercentage); }
         }
 
 #pragma warning disable 67 // the events the controller subscribes to but these tests don't raise

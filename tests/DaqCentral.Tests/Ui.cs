@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using DaqCentral.Devices.Daq2401;
@@ -27,6 +28,27 @@ namespace DaqCentral.Tests
                 Thread.Sleep(20);
             }
             return true;
+        }
+
+        // Runs the action, answers the modal dialog that it opens and returns that dialog once the action is done.
+        internal static Form AnswerDialog(Action open, Action<Form> answer)
+        {
+            List<Form> before = new List<Form>(Application.OpenForms.Cast<Form>());
+            Form dialog = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && !before.Contains(f));
+                if (dialog != null)
+                {
+                    timer.Stop();
+                    answer(dialog);
+                }
+            };
+            timer.Start();
+            open();
+            timer.Dispose();
+            return dialog;
         }
 
         internal static List<T> Find<T>(Control root) where T : Control

@@ -46,7 +46,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
                 _decimalPlaces = digitalOptions.DecimalPlaces;
 
                 double data = 0.0;
-                if (double.TryParse(_uxDisplay.Text, out data))
+                if (double.TryParse(_uxDisplay.Text.Split(' ')[0], out data))
                 {
                     _uxDisplay.Text = FormatToDecimalPlaces(data, _channel.UnitsLabel);
                 }

@@ -48,7 +48,7 @@ namespace DaqCentral.DataDisplay.DiscreteData
                 _decimalPlaces = dOptionsForm.DecimalPlaces;
 
                 double num;
-                if (Double.TryParse(_text, out num))
+                if (Double.TryParse(_text.Split(' ')[0], out num))
                 {
                     _text = FormatToDecimalPlaces(num, _channel.UnitsLabel);
                 }

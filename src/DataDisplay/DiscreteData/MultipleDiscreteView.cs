@@ -157,6 +157,13 @@ namespace DaqCentral.DataDisplay.DiscreteData
                         view.UpdateFromOptions(op.ITreeOptionsPanel.Panel);
                     }
                 }
+                for (int i = uxMeterTable.Controls.Count - 1; i >= 0; i--)
+                {
+                    if (!_singleViews.Contains(uxMeterTable.Controls[i] as ISingleDiscreteDataView))
+                    {
+                        uxMeterTable.Controls[i].Dispose();
+                    }
+                }
                 uxMeterTable.Controls.Clear();
                 SetupTableRowsColumns(uxMeterTable, _singleViews.Count, optionsForm.NumberOfColumns);
 
@@ -165,6 +172,8 @@ namespace DaqCentral.DataDisplay.DiscreteData
                     uxMeterTable.Controls.Add(view as TDataPanel);
                 }
             }
+            optionsForm.Dispose();
+            icon.Dispose();
         }
     }
 }

@@ -28,6 +28,8 @@ namespace DaqCentral.DataDisplay.DiscreteData
             _uxDecimalPlaces.ValueChanged += (sender, e) =>
             {
                 int dc = (int)_uxDecimalPlaces.Value;
+                _uxMinBox.Value = Math.Round(_uxMinBox.Value, dc, MidpointRounding.AwayFromZero);
+                _uxMaxBox.Value = Math.Round(_uxMaxBox.Value, dc, MidpointRounding.AwayFromZero);
                 _uxMinBox.DecimalPlaces = dc;
                 _uxMaxBox.DecimalPlaces = dc;
             };

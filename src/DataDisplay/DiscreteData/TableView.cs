@@ -102,6 +102,8 @@ namespace DaqCentral.DataDisplay.DiscreteData
             {
                 this.SetDevice(tableOptions.SelectedDevice);
             }
+            tableOptions.Form.Dispose();
+            icon.Dispose();
         }
 
         private class TableRow : DataGridViewRow

@@ -69,6 +69,11 @@ namespace DaqCentral.DataDisplay.Waveform {
             Icon icon = new Icon(Assembly.GetExecutingAssembly().GetManifestResourceStream(_IconResourcePath));
             AllWaveformOptionsForm optionsForm = new AllWaveformOptionsForm(_OptionsTitle, icon, options, newPair);
             if (optionsForm.ShowDialog(this) == DialogResult.OK) {
+                foreach (WaveformPanel old in _subviews) {
+                    if (!optionsForm.ObjectPanelPairs.Exists(pair => pair.Object == old)) {
+                        old.Dispose();
+                    }
+                }
                 _subviews.Clear();
                 uxGraphPanel.Controls.Clear();
                 uxGraphPanel.ColumnStyles.Clear();
@@ -82,6 +87,8 @@ namespace DaqCentral.DataDisplay.Waveform {
                     uxGraphPanel.Controls.Add(panel);
                 }
             }
+            optionsForm.Dispose();
+            icon.Dispose();
         }
     }
 }

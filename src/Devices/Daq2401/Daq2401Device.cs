@@ -393,8 +393,7 @@ namespace DaqCentral.Devices.Daq2401 {
             // started with a lock-out check, might as well use it
             MyError err = MyError.NoError;
             if (this.IsAcquiring) {
-                err = Daq2401Error.AlreadyAcquiring;
-                goto Error;
+                return Daq2401Error.AlreadyAcquiring;
             }
 
             OnDeviceStatusChanged(DeviceStatus.Thinking);

@@ -88,7 +88,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
 
             browseButton.Click += (sender, e) =>
             {
-                SaveFileDialog saveDialog = new SaveFileDialog();
+                SaveFileDialog saveDialog;
                 DataFileFormat dataFormat = (DataFileFormat)_uxFileTypeBox.SelectedItem;
                 if (dataFormat == DataFileFormat.Delimited)
                 {
@@ -107,6 +107,7 @@ namespace DaqCentral.Devices.Daq2401.Configuration
                 {
                     _uxFileBox.Text = saveDialog.FileName;
                 } 
+                saveDialog.Dispose();
             };
 
             FlowLayoutPanel acqPanel = AutoControls.CreateFlowLayoutPanel(FlowDirection.TopDown);

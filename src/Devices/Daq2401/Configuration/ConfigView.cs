@@ -79,6 +79,7 @@ internal ConfigView(Daq2401Device device, bool simulatorSettings) {
 				_acqPanel.ImportSettings(selected);
 			}
 		}
+		diag.Form.Dispose();
 	};
 	tabs.Controls.AddRange(new Control[] {channels, triggers, data});
 	_uxButtonFlow = AutoControls.CreateFlowLayoutPanel(FlowDirection.LeftToRight);

@@ -49,7 +49,9 @@ private void InitHelper(Daq2401Device device) {
 }
 
 internal void ImportSettings(Daq2401Device fromDevice) {
-	this.Controls.Clear();
+	while (this.Controls.Count > 0) {
+		this.Controls[0].Dispose();
+	}
 	InitHelper(fromDevice);
 }
 
